@@ -1,0 +1,251 @@
+#pragma warning disable 1591
+
+namespace K12SmartLessonIClicker.Forms.FrmPages
+{
+    public partial class FrmDistriQuestionStemList
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// 关闭
+        /// </summary>
+        private DSkin.Controls.DSkinButton dskbtn_Close;
+
+        /// <summary>
+        /// 菜单
+        /// </summary>
+        private DSkin.Controls.DSkinButton dskbtn_Menu;
+
+        /// <summary>
+        /// 最小化
+        /// </summary>
+        private DSkin.Controls.DSkinButton dskbtn_MinFrm;
+
+        /// <summary>
+        /// 课堂标识
+        /// </summary>
+        private DSkin.Controls.DSkinLabel dsklbl_T;
+
+        /// <summary>
+        /// 教师与课程
+        /// </summary>
+        private DSkin.Controls.DSkinLabel dsklbl_TeacherAndCourse;
+
+        /// <summary>
+        /// 头像
+        /// </summary>
+        private DSkin.Controls.DSkinPictureBox dskpic_TeacherImage;
+
+        /// <summary>
+        /// 返回按钮
+        /// </summary>
+        private DSkin.Controls.DSkinButton dskbtn_Goback;
+
+        /// <summary>
+        /// 标题
+        /// </summary>
+        private DSkin.Controls.DSkinLabel dsklbl_Title;
+
+        #region Windows 窗体设计器生成的代码
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmDistriQuestionStemList));
+            this.dskbtn_Close = new DSkin.Controls.DSkinButton();
+            this.dskbtn_Menu = new DSkin.Controls.DSkinButton();
+            this.dskbtn_MinFrm = new DSkin.Controls.DSkinButton();
+            this.dsklbl_T = new DSkin.Controls.DSkinLabel();
+            this.dsklbl_TeacherAndCourse = new DSkin.Controls.DSkinLabel();
+            this.dskpic_TeacherImage = new DSkin.Controls.DSkinPictureBox();
+            this.dskbtn_Goback = new DSkin.Controls.DSkinButton();
+            this.dsklbl_Title = new DSkin.Controls.DSkinLabel();
+            this.SuspendLayout();
+            // 
+            // dskpnl_Control
+            // 
+            this.dskpnl_Control.Location = new System.Drawing.Point(0, 96);
+            this.dskpnl_Control.Margin = new System.Windows.Forms.Padding(2);
+            this.dskpnl_Control.Size = new System.Drawing.Size(20, 0);
+            // 
+            // dskbtn_Close
+            // 
+            this.dskbtn_Close.AdaptImage = true;
+            this.dskbtn_Close.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("dskbtn_Close.BackgroundImage")));
+            this.dskbtn_Close.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom;
+            this.dskbtn_Close.BaseColor = System.Drawing.Color.Transparent;
+            this.dskbtn_Close.ButtonBorderColor = System.Drawing.Color.Gray;
+            this.dskbtn_Close.ButtonBorderWidth = 1;
+            this.dskbtn_Close.DialogResult = System.Windows.Forms.DialogResult.None;
+            this.dskbtn_Close.HoverColor = System.Drawing.Color.Empty;
+            this.dskbtn_Close.HoverImage = null;
+            this.dskbtn_Close.IsPureColor = true;
+            this.dskbtn_Close.Location = new System.Drawing.Point(211, 3);
+            this.dskbtn_Close.Name = "dskbtn_Close";
+            this.dskbtn_Close.NormalImage = null;
+            this.dskbtn_Close.PressColor = System.Drawing.Color.Empty;
+            this.dskbtn_Close.PressedImage = null;
+            this.dskbtn_Close.Radius = 10;
+            this.dskbtn_Close.ShowButtonBorder = false;
+            this.dskbtn_Close.Size = new System.Drawing.Size(28, 28);
+            this.dskbtn_Close.TabIndex = 0;
+            this.dskbtn_Close.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.dskbtn_Close.TextPadding = 0;
+            // 
+            // dskbtn_Menu
+            // 
+            this.dskbtn_Menu.AdaptImage = true;
+            this.dskbtn_Menu.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("dskbtn_Menu.BackgroundImage")));
+            this.dskbtn_Menu.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.dskbtn_Menu.BaseColor = System.Drawing.Color.Transparent;
+            this.dskbtn_Menu.ButtonBorderColor = System.Drawing.Color.Gray;
+            this.dskbtn_Menu.ButtonBorderWidth = 1;
+            this.dskbtn_Menu.DialogResult = System.Windows.Forms.DialogResult.None;
+            this.dskbtn_Menu.HoverColor = System.Drawing.Color.Empty;
+            this.dskbtn_Menu.HoverImage = null;
+            this.dskbtn_Menu.IsPureColor = true;
+            this.dskbtn_Menu.Location = new System.Drawing.Point(139, 3);
+            this.dskbtn_Menu.Name = "dskbtn_Menu";
+            this.dskbtn_Menu.NormalImage = null;
+            this.dskbtn_Menu.PressColor = System.Drawing.Color.Empty;
+            this.dskbtn_Menu.PressedImage = null;
+            this.dskbtn_Menu.Radius = 10;
+            this.dskbtn_Menu.ShowButtonBorder = false;
+            this.dskbtn_Menu.Size = new System.Drawing.Size(28, 28);
+            this.dskbtn_Menu.TabIndex = 2;
+            this.dskbtn_Menu.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.dskbtn_Menu.TextPadding = 0;
+            // 
+            // dskbtn_MinFrm
+            // 
+            this.dskbtn_MinFrm.AdaptImage = true;
+            this.dskbtn_MinFrm.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("dskbtn_MinFrm.BackgroundImage")));
+            this.dskbtn_MinFrm.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
+            this.dskbtn_MinFrm.BaseColor = System.Drawing.Color.Transparent;
+            this.dskbtn_MinFrm.ButtonBorderColor = System.Drawing.Color.Gray;
+            this.dskbtn_MinFrm.ButtonBorderWidth = 1;
+            this.dskbtn_MinFrm.DialogResult = System.Windows.Forms.DialogResult.None;
+            this.dskbtn_MinFrm.HoverColor = System.Drawing.Color.Empty;
+            this.dskbtn_MinFrm.HoverImage = null;
+            this.dskbtn_MinFrm.IsPureColor = true;
+            this.dskbtn_MinFrm.Location = new System.Drawing.Point(173, 3);
+            this.dskbtn_MinFrm.Name = "dskbtn_MinFrm";
+            this.dskbtn_MinFrm.NormalImage = null;
+            this.dskbtn_MinFrm.PressColor = System.Drawing.Color.Empty;
+            this.dskbtn_MinFrm.PressedImage = null;
+            this.dskbtn_MinFrm.Radius = 10;
+            this.dskbtn_MinFrm.ShowButtonBorder = false;
+            this.dskbtn_MinFrm.Size = new System.Drawing.Size(32, 28);
+            this.dskbtn_MinFrm.TabIndex = 1;
+            this.dskbtn_MinFrm.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.dskbtn_MinFrm.TextPadding = 0;
+            // 
+            // dsklbl_T
+            // 
+            this.dsklbl_T.Font = new System.Drawing.Font("微软雅黑", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.dsklbl_T.ForeColor = System.Drawing.SystemColors.ButtonHighlight;
+            this.dsklbl_T.Location = new System.Drawing.Point(-74, 28);
+            this.dsklbl_T.Name = "dsklbl_T";
+            this.dsklbl_T.Size = new System.Drawing.Size(144, 28);
+            this.dsklbl_T.TabIndex = 1;
+            this.dsklbl_T.Text = "开十二智慧课堂";
+            // 
+            // dsklbl_TeacherAndCourse
+            // 
+            this.dsklbl_TeacherAndCourse.Font = new System.Drawing.Font("微软雅黑", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.dsklbl_TeacherAndCourse.ForeColor = System.Drawing.SystemColors.ButtonHighlight;
+            this.dsklbl_TeacherAndCourse.Location = new System.Drawing.Point(235, 48);
+            this.dsklbl_TeacherAndCourse.Name = "dsklbl_TeacherAndCourse";
+            this.dsklbl_TeacherAndCourse.Size = new System.Drawing.Size(6, 24);
+            this.dsklbl_TeacherAndCourse.TabIndex = 3;
+            this.dsklbl_TeacherAndCourse.Text = " ";
+            this.dsklbl_TeacherAndCourse.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            // 
+            // dskpic_TeacherImage
+            // 
+            this.dskpic_TeacherImage.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("dskpic_TeacherImage.BackgroundImage")));
+            this.dskpic_TeacherImage.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom;
+            this.dskpic_TeacherImage.Image = null;
+            this.dskpic_TeacherImage.Images = null;
+            this.dskpic_TeacherImage.Location = new System.Drawing.Point(197, 44);
+            this.dskpic_TeacherImage.Name = "dskpic_TeacherImage";
+            this.dskpic_TeacherImage.Size = new System.Drawing.Size(38, 32);
+            this.dskpic_TeacherImage.TabIndex = 4;
+            this.dskpic_TeacherImage.Text = "dSkinPictureBox1";
+            // 
+            // dskbtn_Goback
+            // 
+            this.dskbtn_Goback.AdaptImage = true;
+            this.dskbtn_Goback.BaseColor = System.Drawing.Color.WhiteSmoke;
+            this.dskbtn_Goback.ButtonBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(215)))), ((int)(((byte)(215)))), ((int)(((byte)(215)))));
+            this.dskbtn_Goback.ButtonBorderWidth = 1;
+            this.dskbtn_Goback.DialogResult = System.Windows.Forms.DialogResult.None;
+            this.dskbtn_Goback.ForeColor = System.Drawing.Color.Gray;
+            this.dskbtn_Goback.HoverColor = System.Drawing.Color.Empty;
+            this.dskbtn_Goback.HoverImage = null;
+            this.dskbtn_Goback.IsPureColor = true;
+            this.dskbtn_Goback.Location = new System.Drawing.Point(12, 8);
+            this.dskbtn_Goback.Name = "dskbtn_Goback";
+            this.dskbtn_Goback.NormalImage = null;
+            this.dskbtn_Goback.PressColor = System.Drawing.Color.Empty;
+            this.dskbtn_Goback.PressedImage = null;
+            this.dskbtn_Goback.Radius = 10;
+            this.dskbtn_Goback.ShowButtonBorder = true;
+            this.dskbtn_Goback.Size = new System.Drawing.Size(62, 26);
+            this.dskbtn_Goback.TabIndex = 0;
+            this.dskbtn_Goback.Text = " 返回";
+            this.dskbtn_Goback.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.dskbtn_Goback.TextPadding = 0;
+            // 
+            // dsklbl_Title
+            // 
+            this.dsklbl_Title.Font = new System.Drawing.Font("微软雅黑", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.dsklbl_Title.Location = new System.Drawing.Point(-29, 8);
+            this.dsklbl_Title.Name = "dsklbl_Title";
+            this.dsklbl_Title.Size = new System.Drawing.Size(72, 24);
+            this.dsklbl_Title.TabIndex = 1; 
+            this.dsklbl_Title.Text = "新建练习";
+            // 
+            // FrmDistriQuestionStemList
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.CanResize = false;
+            this.ClientSize = new System.Drawing.Size(690, 537);
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Margin = new System.Windows.Forms.Padding(2);
+            this.Name = "FrmDistriQuestionStemList";
+            this.ShowIcon = true;
+            this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+
+        #endregion
+#pragma warning restore 1591
+    }
+}
