@@ -44,8 +44,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
 
             //标题
             SetTitleColumn(rowIndex++, title + "-单题分析", 2 + items.Count);
-            // Header and data rows go through GetRow with no mStartRow offset.
-            var headerRow = this.GetRow(rowIndex++);
+            var headerRow = this.GetRow(mStartRow + rowIndex++);
             SetColumn(headerRow, 0, "题号");
             SetColumn(headerRow, 1, "正确答案");
             if (scoreMode == 0)
@@ -68,7 +67,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
 
             foreach( var model in models)
             {
-                var row = GetRow(rowIndex++);
+                var row = GetRow(mStartRow + rowIndex++);
                 SetColumn(row, 0, model.Number.ToString());
                 SetColumn(row, 1, model.Answer.ToString());
                 SetColumn(row, 2, string.Format("{0}%", model.CorrectRate));
@@ -91,8 +90,8 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 SetColumn(row, lastColumpIndex, model.Items[model.Items.Count - 1].StudentCount.ToString());
             }
 
-            // Borders the header and data rows, 1 through models.Count + 1. The title row already
-            // has its own style.
+            // Borders the header and data rows, 1 through models.Count + 1 below mStartRow. The
+            // title row already has its own style.
             SetDataAreaBorderStyle(lastColumpIndex + 1, models.Count + 2);
             // Rows written: the title, the header and one per model.
             return rowIndex;
@@ -103,7 +102,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
             var style = GetCellStyle();
             for (int rowIndex = 1; rowIndex < rowCount; rowIndex++)
             {
-                var row = GetRow(rowIndex);
+                var row = GetRow(mStartRow + rowIndex);
                 for (int column = 0; column < columnCount; column++)
                 {
                     GetCell(row, column).CellStyle = style;

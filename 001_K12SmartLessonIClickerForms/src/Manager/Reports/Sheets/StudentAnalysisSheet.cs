@@ -29,8 +29,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
             var leftCount = count / 2;
             var lastRowCount = count % 2;
 
-            // Header and data rows use sheet indices; mStartRow only moves the title.
-            var headerRow = GetRow(rowIndex++);
+            var headerRow = GetRow(mStartRow + rowIndex++);
             for (int i = 0; i < 2; i++)
             {
                 SetColumn(headerRow, i * 4, "学号");
@@ -53,7 +52,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
             for (int i = 0; i < leftCount; i++)
             {
                 var left = models[i];
-                var row = GetRow(rowIndex++);
+                var row = GetRow(mStartRow + rowIndex++);
                 SetColumn(row, 0, left.Number.ToString());
                 // Name and Number must not be null, or ToString throws.
                 SetColumn(row, 1, left.Name.ToString());
@@ -87,7 +86,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
             if (lastRowCount > 0)
             {
                 var left = models[leftCount];
-                var row = GetRow(rowIndex++);
+                var row = GetRow(mStartRow + rowIndex++);
                 SetColumn(row, 0, left.Number.ToString());
                 SetColumn(row, 1, left.Name.ToString());
                 if (socreMode == 0)
@@ -102,8 +101,8 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 }
             }
 
-            // Rows 1 to rightIndex + 1 are the header plus ceil(count/2) data rows. All eight
-            // columns are bordered, including the empty right half of an odd last row.
+            // Rows 1 to rightIndex + 1 below mStartRow are the header plus ceil(count/2) data rows.
+            // All eight columns are bordered, including the empty right half of an odd last row.
             SetDataAreaBorderStyle(8, rightIndex + 2);
         }
 
@@ -112,7 +111,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
             var style = GetCellStyle();
             for(int rowIndex = 1; rowIndex < rowCount; rowIndex++)
             {
-                var row = GetRow(rowIndex);
+                var row = GetRow(mStartRow + rowIndex);
                 for(int column = 0; column < columnCount; column++)
                 {
                     GetCell(row, column).CellStyle = style;

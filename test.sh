@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# 安装缺少的软件包，构建并运行全部测试
+set -euo pipefail
+cd "$(dirname "$0")"
+scripts/install.sh
+dotnet build K12SmartLessonIClicker.sln
+xvfb-run -a dotnet test K12SmartLessonIClicker.sln --no-build
