@@ -3,5 +3,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 scripts/install.sh
+source scripts/services.sh
+start_mariadb
+db -e "DROP DATABASE IF EXISTS k12smartlesson_test"
 dotnet build K12SmartLessonIClicker.sln
 xvfb-run -a dotnet test K12SmartLessonIClicker.sln --no-build

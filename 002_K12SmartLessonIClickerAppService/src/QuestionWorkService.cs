@@ -113,12 +113,14 @@ namespace K12SmartLessonIClicker.AppService
             }
         }
         /// <summary>
-        /// 按分数计算的正确率
+        /// 按分数计算的正确率：已提交学生在该题的得分之和占满分之和的百分比
         /// </summary>
         public int CalculateScoreRate(QuestionView questionView, StudentView[] stuView)
         {
             var aa= stuView.Where(o => o.IsCommit == 1).Count();
-            return 0;
+            if (aa == 0 || questionView.Score <= 0) { return 0; }
+            var earned = stuView.Where(o => o.IsCommit == 1).Sum(o => o.Results.First(r => r.QuestionId == questionView.QuestionId).Score);
+            return Convert.ToInt32(Math.Round(earned * 100 / (questionView.Score * aa), 0));
         }
 
     }
