@@ -1,19 +1,12 @@
 using K12SmartLessonIClicker.AppService.LessonResources.Dto;
 using K12SmartLessonIClicker.AppService.QuestionWork.Dto;
 using K12SmartLessonIClicker.CloudAppService;
-using K12SmartLessonIClicker.CloudHelper;
 using K12SmartLessonIClicker.Common;
-using K12SmartLessonIClicker.Common.EnumHelper;
-using K12SmartLessonIClicker.Core;
-using K12SmartLessonIClicker.Data.Dto;
 using K12SmartLessonIClicker.Data.Platform;
-using K12SmartLessonIClicker.Data.Platform.Entity;
 using K12SmartLessonIClicker.Enums;
-using K12SmartLessonIClicker.LogUtility;
 using K12SmartLessonIClicker.Strings;
 using K12SmartLessonIClicker.Web;
 using K12SmartLessonIClicker.Web.CloudModels;
-using K12SmartLessonIClicker.Web.Controllers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -21,7 +14,6 @@ using System.Data.Entity;
 using System.Net.Http;
 using System.Net.WebSockets;
 using System.Threading.Tasks;
-using System.Web;
 
 namespace K12SmartLessonIClicker.AppService
 {

@@ -1,4 +1,3 @@
-using K12SmartLessonIClicker.Web.Controllers;
 using K12SmartLessonIClicker.Web;
 using K12SmartLessonIClicker.CloudAppService;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using K12SmartLessonIClicker.Web.CloudModels;
-using K12SmartLessonIClicker.Web.Controllers;
 
 namespace K12SmartLessonIClicker.AppService
 {

@@ -27,6 +27,9 @@ namespace K12SmartLessonIClicker.Data.Platform
         public DbSet<Tb_UseQuestion> UseQuestions { get; set; }
         public DbSet<Tb_QuestionResult> QuestionResults { get; set; }
         public DbSet<Tb_LibraryPackage> LibraryPackages { get; set; }
+        public DbSet<Tb_QuestionGroup> QuestionGroups { get; set; }
+        public DbSet<Tb_Question> Questions { get; set; }
+        public DbSet<Tb_TeacherClass> TeacherClasses { get; set; }
     }
 
     public sealed class K12DbMigrationsConfiguration : DbMigrationsConfiguration<K12DbContext>

@@ -61,5 +61,10 @@ namespace K12SmartLessonIClicker.Data.Platform
         {
             return _set.Add(entity);
         }
+
+        public void Delete(T entity)
+        {
+            _set.Remove(entity);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace K12SmartLessonIClicker.EntityFramework.Entities
@@ -18,6 +19,10 @@ namespace K12SmartLessonIClicker.EntityFramework.Entities
         public double AvgScore { get; set; }
         public int IsValid { get; set; }
         public long FKClassRoomId { get; set; }
+        /// <summary>
+        /// 1 为已上传云端
+        /// </summary>
+        public int IsUpload { get; set; }
     }
 
     /// <summary>
@@ -55,12 +60,64 @@ namespace K12SmartLessonIClicker.EntityFramework.Entities
     }
 
     /// <summary>
-    /// 习题包
+    /// 习题包（练习资源），LocationPath 为本地习题文件
     /// </summary>
     [Table("tb_librarypackage")]
     public class Tb_LibraryPackage
     {
         public long Id { get; set; }
+        public int CloudId { get; set; }
+        public string Title { get; set; }
         public int IsScore { get; set; }
+        public float Score { get; set; }
+        public long GradeId { get; set; }
+        public long SemesterId { get; set; }
+        public long SourceId { get; set; }
+        public long LibraryId { get; set; }
+        public long FKClassRoomId { get; set; }
+        public int CloudModify { get; set; }
+        public int Power { get; set; }
+        public string LocationPath { get; set; }
+        public DateTime CreatedTime { get; set; }
+    }
+
+    [Table("tb_questiongroup")]
+    public class Tb_QuestionGroup
+    {
+        public long Id { get; set; }
+        public long PackageId { get; set; }
+        public string Title { get; set; }
+        public float Score { get; set; }
+    }
+
+    [Table("tb_question")]
+    public class Tb_Question
+    {
+        public long Id { get; set; }
+        public long PackageId { get; set; }
+        public long FKQusetionGroupId { get; set; }
+        public int Number { get; set; }
+        public int Type { get; set; }
+        public int Options { get; set; }
+        public float Score { get; set; }
+        public string Answer { get; set; }
+        public string Content { get; set; }
+    }
+
+    /// <summary>
+    /// 教师的授课班级（一个班级的一门课程一行）
+    /// </summary>
+    [Table("tb_teacherclass")]
+    public class Tb_TeacherClass
+    {
+        public long Id { get; set; }
+        public string TeacherName { get; set; }
+        public long ClassId { get; set; }
+        public string ClassName { get; set; }
+        public int GradeId { get; set; }
+        public string GradeName { get; set; }
+        public int CourseId { get; set; }
+        public string CourseName { get; set; }
+        public DateTime SelectedTime { get; set; }
     }
 }

@@ -7,6 +7,15 @@ namespace K12SmartLessonIClicker.AppService.ClassHome.Dto
     /// </summary>
     public class TeacherClassDto
     {
+        /// <summary>
+        /// 本地数据库中的 Id
+        /// </summary>
+        public long Id { get; set; }
+        /// <summary>
+        /// 云端班级 Id
+        /// </summary>
+        public long ClassId { get; set; }
+        public string ClassName { get; set; }
         public int CourseId { get; set; }
         public string CourseName { get; set; }
         public int GradeId { get; set; }
