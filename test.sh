@@ -6,5 +6,7 @@ scripts/install.sh
 source scripts/services.sh
 start_mariadb
 db -e "DROP DATABASE IF EXISTS k12smartlesson_test"
+start_cloud 5081
+trap 'kill $CLOUD_PID' EXIT
 dotnet build K12SmartLessonIClicker.sln
 xvfb-run -a dotnet test K12SmartLessonIClicker.sln --no-build

@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
-# 本机服务：MariaDB（自有数据目录，127.0.0.1:3307）。由 test.sh 与 start.sh 引入（source）。
-RUN_DIR="${RUN_DIR:-$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)/.run}"
+# 本机服务：MariaDB（自有数据目录，127.0.0.1:3307）与云端平台替身（stubs/cloud）。由 test.sh 与 start.sh 引入（source）。
+ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
+RUN_DIR="${RUN_DIR:-$ROOT/.run}"
 DB_DIR="$RUN_DIR/db"
 DB_SOCKET="$DB_DIR/mariadb.sock"
 
@@ -21,4 +22,16 @@ start_mariadb() {
     sleep 1
   done
   db -e "CREATE USER IF NOT EXISTS 'k12'@'localhost' IDENTIFIED BY 'k12'; GRANT ALL ON *.* TO 'k12'@'localhost';"
+}
+
+# start_cloud PORT：在 127.0.0.1:PORT 启动云端平台替身，等它应答；CLOUD_PID 为其进程号
+start_cloud() {
+  mkdir -p "$RUN_DIR"
+  python3 "$ROOT/stubs/cloud/server.py" --port "$1" --uploads "$RUN_DIR/uploads-$1.jsonl" >"$RUN_DIR/cloud-$1.log" 2>&1 &
+  CLOUD_PID=$!
+  for _ in $(seq 30); do
+    if python3 -c "import urllib.request; urllib.request.urlopen('http://127.0.0.1:$1/api/version')" 2>/dev/null; then return 0; fi
+    sleep 0.5
+  done
+  echo "cloud stand-in did not start on port $1" >&2; return 1
 }

@@ -39,7 +39,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
         {
             using (var unitOfWork = new UnitOfWork())
             {
-                var service = new QuestionService(unitOfWork);
+                var service = new QuestionService(unitOfWork, K12Logger.Instance());
                 var path = ExerciseFile("第一单元", ("一、选择题", 3), ("二、判断题", 1));
                 var resource = service.GetLibraryPackageByID(StoredExercise(unitOfWork, 1, DateTime.Now, path).Id);
                 Assert.Null(service.GetQuestions(resource.Id));
@@ -72,7 +72,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 ClassLoginDataCache.GradeId = gradeId;
                 var ids = Enumerable.Range(0, 3).Select(i => StoredExercise(unitOfWork, gradeId, DateTime.Today.AddDays(-i)).Id).ToList();
                 StoredExercise(unitOfWork, gradeId + 1, DateTime.Today.AddDays(1));
-                var service = new LessonResourcesService(unitOfWork);
+                var service = new LessonResourcesService(unitOfWork, K12Logger.Instance());
                 Assert.Equal(ids.Take(2), service.GetExercisesDatasPagingByFKid(1, 2).Select(r => r.Id));
                 Assert.Equal(ids.Skip(2), service.GetExercisesDatasPagingByFKid(2, 2).Select(r => r.Id));
                 Assert.Empty(service.GetExercisesDatasPagingByFKid(3, 2));
@@ -85,11 +85,11 @@ namespace K12SmartLessonIClicker.Tests.AppService
             using (var unitOfWork = new UnitOfWork())
             {
                 var path = ExerciseFile("练习", ("一、选择题", 2));
-                var questions = new QuestionService(unitOfWork);
+                var questions = new QuestionService(unitOfWork, K12Logger.Instance());
                 var resource = questions.GetLibraryPackageByID(StoredExercise(unitOfWork, 1, DateTime.Now, path).Id);
                 questions.AddQuestions(JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(path)).ToLibraryPackage(resource), path);
 
-                new LessonResourcesService(unitOfWork).DeleteExercisesData(resource);
+                new LessonResourcesService(unitOfWork, K12Logger.Instance()).DeleteExercisesData(resource);
                 Assert.Null(questions.GetLibraryPackageByID(resource.Id));
                 Assert.False(unitOfWork.Repository<Tb_Question>().AsQueryable().Any(q => q.PackageId == resource.Id));
                 Assert.False(unitOfWork.Repository<Tb_QuestionGroup>().AsQueryable().Any(q => q.PackageId == resource.Id));
@@ -107,7 +107,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 classes.Add(new Tb_TeacherClass { TeacherName = UserDataCache.TeacherName, ClassId = 81, GradeId = 8, GradeName = "八年级", CourseId = 2, CourseName = "物理", SelectedTime = DateTime.Now.AddDays(-2) });
                 classes.Add(new Tb_TeacherClass { TeacherName = "别的教师", ClassId = 91, GradeId = 9, CourseId = 1, SelectedTime = DateTime.Now });
                 unitOfWork.Commit();
-                var service = new ClassHomeService(unitOfWork);
+                var service = new ClassHomeService(unitOfWork, K12Logger.Instance());
                 var list = service.GetClassListByFkId();
                 Assert.Equal(new long[] { 71, 81 }, list.OrderByDescending(c => c.SelectedTime).Select(c => c.ClassId));
 
@@ -139,7 +139,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 Record(room.Id, 501, 70);
                 Record(otherRoom.Id, 500, 80);
 
-                var rows = new ClassRecordService(unitOfWork).GetUseQuestionByLibraryId(500, classId, 1, 7);
+                var rows = new ClassRecordService(unitOfWork, K12Logger.Instance()).GetUseQuestionByLibraryId(500, classId, 1, 7);
                 Assert.Equal(new[] { 60, 40 }, rows.Select(r => r.CorrectRate));
             }
         }

@@ -67,6 +67,10 @@ namespace K12SmartLessonIClicker.EntityFramework.Entities
     {
         public long Id { get; set; }
         public int CloudId { get; set; }
+        /// <summary>
+        /// 云端版本，版本变了即重新下载习题文件
+        /// </summary>
+        public string CloudKey { get; set; }
         public string Title { get; set; }
         public int IsScore { get; set; }
         public float Score { get; set; }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using K12SmartLessonIClicker.AppService.ClassHome.Dto;
 using K12SmartLessonIClicker.Data.Platform;
 using K12SmartLessonIClicker.EntityFramework.Entities;
 using K12SmartLessonIClicker.Strings;
+using K12SmartLessonIClicker.Web;
 
 namespace K12SmartLessonIClicker.AppService
 {
@@ -13,6 +15,11 @@ namespace K12SmartLessonIClicker.AppService
     /// </summary>
     public interface IClassHomeService
     {
+        /// <summary>
+        /// 从云端取当前教师的授课班级存到本地，保留各班级的选择时间
+        /// </summary>
+        Task RequestCloudTeacherInformation();
+
         /// <summary>
         /// 当前教师的授课班级
         /// </summary>
@@ -27,12 +34,37 @@ namespace K12SmartLessonIClicker.AppService
     public class ClassHomeService : IClassHomeService
     {
         private readonly IUnitOfWork _unitOfWork;
+        private readonly ILogService _logService;
         private readonly Repository<Tb_TeacherClass> _classRepository;
 
-        public ClassHomeService(IUnitOfWork unitOfWork)
+        public ClassHomeService(IUnitOfWork unitOfWork, ILogService logService)
         {
             _unitOfWork = unitOfWork;
+            _logService = logService;
             _classRepository = unitOfWork.Repository<Tb_TeacherClass>();
+        }
+
+        public async Task RequestCloudTeacherInformation()
+        {
+            try
+            {
+                var teacherName = UserDataCache.TeacherName;
+                var classes = await CloudClient.GetAsync<List<TeacherClassDto>>("api/teachers/" + Uri.EscapeDataString(teacherName) + "/classes");
+                foreach (var cloudClass in classes)
+                {
+                    var entity = _classRepository.First(c => c.TeacherName == teacherName && c.ClassId == cloudClass.ClassId && c.CourseId == cloudClass.CourseId)
+                        ?? _classRepository.Add(new Tb_TeacherClass { TeacherName = teacherName, ClassId = cloudClass.ClassId, CourseId = cloudClass.CourseId });
+                    entity.ClassName = cloudClass.ClassName;
+                    entity.GradeId = cloudClass.GradeId;
+                    entity.GradeName = cloudClass.GradeName;
+                    entity.CourseName = cloudClass.CourseName;
+                }
+                _unitOfWork.Commit();
+            }
+            catch (Exception ex)
+            {
+                _logService.WriteErrorLog(typeof(ClassHomeService), ex);
+            }
         }
 
         public List<TeacherClassDto> GetClassListByFkId()

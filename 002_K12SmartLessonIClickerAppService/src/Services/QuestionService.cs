@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using K12SmartLessonIClicker.AppService.LessonResources.Dto;
 using K12SmartLessonIClicker.AppService.QuestionWork.Dto;
 using K12SmartLessonIClicker.Data.Platform;
 using K12SmartLessonIClicker.EntityFramework.Entities;
+using K12SmartLessonIClicker.Strings;
+using K12SmartLessonIClicker.Web;
+using K12SmartLessonIClicker.Web.CloudModels;
 
 namespace K12SmartLessonIClicker.AppService
 {
@@ -15,13 +19,15 @@ namespace K12SmartLessonIClicker.AppService
     public class QuestionService : IQuestionService
     {
         private readonly IUnitOfWork _unitOfWork;
+        private readonly ILogService _logService;
         private readonly Repository<Tb_LibraryPackage> _packageRepository;
         private readonly Repository<Tb_QuestionGroup> _groupRepository;
         private readonly Repository<Tb_Question> _questionRepository;
 
-        public QuestionService(IUnitOfWork unitOfWork)
+        public QuestionService(IUnitOfWork unitOfWork, ILogService logService)
         {
             _unitOfWork = unitOfWork;
+            _logService = logService;
             _packageRepository = unitOfWork.Repository<Tb_LibraryPackage>();
             _groupRepository = unitOfWork.Repository<Tb_QuestionGroup>();
             _questionRepository = unitOfWork.Repository<Tb_Question>();
@@ -33,20 +39,8 @@ namespace K12SmartLessonIClicker.AppService
             var groups = _groupRepository.AsQueryable().Where(g => g.PackageId == id).OrderBy(g => g.Id).ToList();
             if (package == null || groups.Count == 0) return null;
             var questions = _questionRepository.AsQueryable().Where(q => q.PackageId == id).OrderBy(q => q.Id).ToList();
-            return new LibraryPackageDto
-            {
-                Id = package.Id,
-                CloudId = package.CloudId,
-                Title = package.Title,
-                IsScore = package.IsScore,
-                Score = package.Score,
-                GradeId = package.GradeId,
-                SemesterId = package.SemesterId,
-                SourceId = package.SourceId,
-                LibraryId = package.LibraryId,
-                FKClassRoomId = package.FKClassRoomId,
-                CloudModify = package.CloudModify,
-                QuestionGroupList = groups.Select(g => new QuestionGroupDto
+            var model = ToPackage(package);
+            model.QuestionGroupList = groups.Select(g => new QuestionGroupDto
                 {
                     Title = g.Title,
                     Score = g.Score,
@@ -62,7 +56,26 @@ namespace K12SmartLessonIClicker.AppService
                         PackageId = q.PackageId,
                         FKQusetionGroupId = q.FKQusetionGroupId
                     }).ToList()
-                }).ToList()
+                }).ToList();
+            return model;
+        }
+
+        private static LibraryPackageDto ToPackage(Tb_LibraryPackage package)
+        {
+            return new LibraryPackageDto
+            {
+                Id = package.Id,
+                CloudId = package.CloudId,
+                Title = package.Title,
+                IsScore = package.IsScore,
+                Score = package.Score,
+                CloudKey = package.CloudKey,
+                GradeId = package.GradeId,
+                SemesterId = package.SemesterId,
+                SourceId = package.SourceId,
+                LibraryId = package.LibraryId,
+                FKClassRoomId = package.FKClassRoomId,
+                CloudModify = package.CloudModify
             };
         }
 
@@ -169,12 +182,33 @@ namespace K12SmartLessonIClicker.AppService
 
         public void PostHistoryUnPostExercise()
         {
-            throw new NotSupportedException();
+            foreach (var package in _packageRepository.AsQueryable().Where(p => p.CloudId == 0).ToList())
+            {
+                try
+                {
+                    package.CloudId = CloudPostNewExercise(GetQuestions(package.Id) ?? ToPackage(package)).GetAwaiter().GetResult();
+                    _unitOfWork.Commit();
+                }
+                catch (Exception ex)
+                {
+                    _logService.WriteErrorLog(typeof(QuestionService), ex);
+                }
+            }
         }
 
-        public Task<int> CloudPostNewExercise(LibraryPackageDto model)
+        public async Task<int> CloudPostNewExercise(LibraryPackageDto model)
         {
-            throw new NotSupportedException();
+            var body = new
+            {
+                model.Title,
+                model.GradeId,
+                model.SemesterId,
+                model.SourceId,
+                model.LibraryId,
+                Groups = model.QuestionGroupList.Select(g => new { g.Title, Questions = g.QuestionList.Select(q => new { q.Number, q.Type, q.Options, q.Score, q.Answer, q.Content }) })
+            };
+            var posted = await CloudClient.SendAsync<CloudExerciseModel>(HttpMethod.Post, "api/exercises", body).ConfigureAwait(false);
+            return posted.CloudId;
         }
     }
 }
