@@ -9,4 +9,4 @@ db -e "DROP DATABASE IF EXISTS k12smartlesson_test"
 start_cloud 5081
 trap 'kill $CLOUD_PID' EXIT
 dotnet build K12SmartLessonIClicker.sln
-xvfb-run -a dotnet test K12SmartLessonIClicker.sln --no-build
+xvfb-run -a -s "-screen 0 1920x1080x24" dotnet test K12SmartLessonIClicker.sln --no-build

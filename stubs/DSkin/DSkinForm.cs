@@ -27,6 +27,19 @@ namespace DSkin.Forms
             set { ControlBox = value; }
         }
 
+        /// <summary>
+        /// A maximized skin form fills the screen's working area, with or without a window manager.
+        /// </summary>
+        protected override void OnLoad(System.EventArgs e)
+        {
+            if (WindowState == FormWindowState.Maximized)
+            {
+                WindowState = FormWindowState.Normal;
+                Bounds = Screen.FromControl(this).WorkingArea;
+            }
+            base.OnLoad(e);
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

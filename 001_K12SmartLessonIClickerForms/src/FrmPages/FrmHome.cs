@@ -8,9 +8,7 @@ using K12SmartLessonIClicker.AppService;
 using K12SmartLessonIClicker.Data.Platform;
 using MessageHub = Easy.MessageHub.MessageHub;
 using K12SmartLessonIClicker.AppService.ClassHome.Dto;
-using K12SmartLessonIClicker.AppService.DownLoad.Dto;
 using K12SmartLessonIClicker.AppService.ClassRecord.Dto;
-using K12SmartLessonIClicker.AppService.DownLoad;
 using DSkin.Forms;
 using K12SmartLessonIClicker.Strings;
 using K12SmartLessonIClicker.Enums;
@@ -138,8 +136,18 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// 软件退出订阅
         /// </summary>
         /// <param name="obj"></param>
-        private void SoftwareExitHandler(SoftwareExitEventData obj)
+        private async void SoftwareExitHandler(SoftwareExitEventData obj)
         {
+            await UploadResourceToCloud();
+            this.Close();
+        }
+
+        /// <summary>
+        /// 主页的关闭按钮即退出软件
+        /// </summary>
+        protected override void dskbtn_Close_Click(object sender, EventArgs e)
+        {
+            hub.Publish(new SoftwareExitEventData());
         }
 
         #endregion
@@ -148,7 +156,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// <summary>
         /// 上传资源到云端
         /// </summary>
-        private async void UploadResourceToCloud()
+        private async System.Threading.Tasks.Task UploadResourceToCloud()
         {
             bool isError = false; // 是否发生错误
             // 截取统计分析进行上传

@@ -4,7 +4,6 @@ using K12SmartLessonIClicker.Enums;
 using K12SmartLessonIClicker.Forms.Manager;
 using K12SmartLessonIClicker.Forms.Manager.EventDatas;
 using K12SmartLessonIClicker.Forms.Properties;
-using K12SmartLessonIClicker.Forms.Utils;
 using System;
 using System.Drawing;
 using System.Threading.Tasks;

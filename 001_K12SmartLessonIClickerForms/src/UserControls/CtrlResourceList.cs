@@ -9,7 +9,6 @@ using K12SmartLessonIClicker.Forms.ExtendMethod;
 using K12SmartLessonIClicker.Forms.Manager;
 using K12SmartLessonIClicker.Forms.Manager.EventDatas;
 using K12SmartLessonIClicker.Forms.UControl;
-using K12SmartLessonIClicker.Forms.UI.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
