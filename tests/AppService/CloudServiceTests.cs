@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using K12SmartLessonIClicker.AppService;
 using K12SmartLessonIClicker.AppService.QuestionWork.Dto;
 using K12SmartLessonIClicker.Common.Base;
@@ -22,29 +23,29 @@ namespace K12SmartLessonIClicker.Tests.AppService
     {
         private static readonly ILogService Log = K12Logger.Instance();
 
-        private static T Send<T>(HttpMethod method, string path, object body = null) => CloudClient.SendAsync<T>(method, path, body).GetAwaiter().GetResult();
+        private static Task<T> Send<T>(HttpMethod method, string path, object body = null) => CloudClient.SendAsync<T>(method, path, body);
 
-        private static void WithPlatformStopped(Action action)
+        private static async Task WithPlatformStopped(Func<Task> action)
         {
             var address = CloudClient.Address;
             CloudClient.Address = "http://127.0.0.1:9/";
-            try { action(); } finally { CloudClient.Address = address; }
+            try { await action(); } finally { CloudClient.Address = address; }
         }
 
         [Fact]
-        public void Classes_come_down_and_a_refresh_keeps_the_chosen_time()
+        public async Task Classes_come_down_and_a_refresh_keeps_the_chosen_time()
         {
             UserDataCache.TeacherName = "张老师";
             using (var unitOfWork = new UnitOfWork())
             {
                 var service = new ClassHomeService(unitOfWork, Log);
-                service.RequestCloudTeacherInformation().GetAwaiter().GetResult();
+                await service.RequestCloudTeacherInformation();
                 var classes = service.GetClassListByFkId();
                 Assert.Equal(new long[] { 701, 701, 802 }, classes.Select(c => c.ClassId).OrderBy(i => i));
                 var chosen = classes.Single(c => c.ClassId == 802);
                 service.UpdateSelectTime(chosen);
 
-                service.RequestCloudTeacherInformation().GetAwaiter().GetResult();
+                await service.RequestCloudTeacherInformation();
                 var again = service.GetClassListByFkId();
                 Assert.Equal(3, again.Count);
                 Assert.Equal(chosen.SelectedTime.ToString("s"), again.Single(c => c.Id == chosen.Id).SelectedTime.ToString("s"));
@@ -53,7 +54,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
         }
 
         [Fact]
-        public void A_bank_pass_stores_every_exercise_and_flags_a_changed_one()
+        public async Task A_bank_pass_stores_every_exercise_and_flags_a_changed_one()
         {
             using (var unitOfWork = new UnitOfWork())
             {
@@ -62,7 +63,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 var lastId = 0;
                 while (lastId != -1)
                 {
-                    var page = service.GetCloudExcriseBasicData(7, 1, 3, 2, lastId, 20).GetAwaiter().GetResult();
+                    var page = await service.GetCloudExcriseBasicData(7, 1, 3, 2, lastId, 20);
                     lastIds.Add(lastId = page.LastId);
                 }
                 Assert.Equal(2, lastIds.Count);
@@ -72,8 +73,8 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 Assert.All(stored, p => Assert.True(File.Exists(p.LocationPath)));
 
                 var changed = stored.First();
-                Send<JObject>(HttpMethod.Put, "api/exercises/" + changed.CloudId, new { Title = "改过的练习" });
-                service.GetCloudExcriseBasicData(7, 1, 3, 2, 0, 20).GetAwaiter().GetResult();
+                await Send<JObject>(HttpMethod.Put, "api/exercises/" + changed.CloudId, new { Title = "改过的练习" });
+                await service.GetCloudExcriseBasicData(7, 1, 3, 2, 0, 20);
                 Assert.Equal(1, changed.CloudModify);
                 Assert.Contains("改过的练习", File.ReadAllText(changed.LocationPath));
                 Assert.Equal(1, stored.Count(p => p.CloudModify == 1));
@@ -81,15 +82,15 @@ namespace K12SmartLessonIClicker.Tests.AppService
         }
 
         [Fact]
-        public void A_withdrawn_exercise_loses_its_local_copy()
+        public async Task A_withdrawn_exercise_loses_its_local_copy()
         {
             using (var unitOfWork = new UnitOfWork())
             {
                 var service = new LessonResourcesService(unitOfWork, Log);
-                var page = service.GetCloudExcriseBasicData(8, 1, 3, 2, 0, 20).GetAwaiter().GetResult();
+                var page = await service.GetCloudExcriseBasicData(8, 1, 3, 2, 0, 20);
                 var withdrawn = page.ExerciseList.First();
                 var package = unitOfWork.Repository<Tb_LibraryPackage>().First(p => p.Id == withdrawn.Id);
-                Send<JObject>(HttpMethod.Delete, "api/exercises/" + package.CloudId);
+                await Send<JObject>(HttpMethod.Delete, "api/exercises/" + package.CloudId);
 
                 service.DeleteByCloudResource();
                 Assert.Null(unitOfWork.Repository<Tb_LibraryPackage>().First(p => p.Id == withdrawn.Id));
@@ -100,7 +101,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
         }
 
         [Fact]
-        public void An_unposted_exercise_is_posted_and_keeps_its_cloud_id()
+        public async Task An_unposted_exercise_is_posted_and_keeps_its_cloud_id()
         {
             using (var unitOfWork = new UnitOfWork())
             {
@@ -108,13 +109,13 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 unitOfWork.Commit();
                 new QuestionService(unitOfWork, Log).PostHistoryUnPostExercise();
                 Assert.True(package.CloudId > 0);
-                var bank = Send<JObject>(HttpMethod.Get, "api/exercises?grade=9&semester=1&source=3&library=2&lastId=0&count=20");
+                var bank = await Send<JObject>(HttpMethod.Get, "api/exercises?grade=9&semester=1&source=3&library=2&lastId=0&count=20");
                 Assert.Equal("自建练习", (string)bank["ExerciseList"].Single(e => (int)e["CloudId"] == package.CloudId)["Title"]);
             }
         }
 
         [Fact]
-        public void An_upload_is_kept_by_the_platform_and_fails_with_a_message_when_it_is_stopped()
+        public async Task An_upload_is_kept_by_the_platform_and_fails_with_a_message_when_it_is_stopped()
         {
             ForeignKeyIdCache.CurrentClassRoomId = new Random().Next(1, int.MaxValue);
             using (var unitOfWork = new UnitOfWork())
@@ -127,25 +128,25 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 var service = new ClassRecordService(unitOfWork, Log);
                 var classRoom = (int)ForeignKeyIdCache.CurrentClassRoomId;
 
-                WithPlatformStopped(() => Assert.NotEmpty(service.UploadClassWork(recordId).GetAwaiter().GetResult()));
+                await WithPlatformStopped(async () => Assert.NotEmpty(await service.UploadClassWork(recordId)));
                 Assert.Single(service.GetUnUploadClassRecordList(classRoom));
 
-                Assert.Equal("", service.UploadClassWork(recordId).GetAwaiter().GetResult());
+                Assert.Equal("", await service.UploadClassWork(recordId));
                 Assert.Empty(service.GetUnUploadClassRecordList(classRoom));
                 var hash = unitOfWork.Repository<Tb_ClassRecord>().First(r => r.Id == recordId).Hash;
-                var kept = Send<JArray>(HttpMethod.Get, "api/classrecords").Single(r => (string)r["Hash"] == hash);
+                var kept = (await Send<JArray>(HttpMethod.Get, "api/classrecords")).Single(r => (string)r["Hash"] == hash);
                 Assert.Equal("A", (string)kept["Questions"][0]["Results"][0]["Result"]);
             }
         }
 
         [Fact]
-        public void Update_check_and_connection_state_follow_the_platform()
+        public async Task Update_check_and_connection_state_follow_the_platform()
         {
             var service = new UpdateService(Log);
             Assert.True(service.CheckUpdate("0.9"));
             Assert.False(service.CheckUpdate(service.GetUpdateInfo().data.version));
             Assert.True(GetConnectedStateApiHelper.IsInternetConnected());
-            WithPlatformStopped(() => Assert.False(GetConnectedStateApiHelper.IsInternetConnected()));
+            await WithPlatformStopped(() => Task.Run(() => Assert.False(GetConnectedStateApiHelper.IsInternetConnected())));
         }
     }
 }

@@ -71,7 +71,8 @@ namespace K12SmartLessonIClicker.Forms.Manager
                     form = answerList;
                     break;
                 case FrmTypes.FrmTipMsgForm:
-                    form = new FrmTipMsgForm();
+                    // 与其他页面一样全屏显示
+                    form = new FrmTipMsgForm { WindowState = FormWindowState.Maximized };
                     break;
                 default:
                     _logService.WriteInformationLog(typeof(FrmManager), "form requested, not held by this program: " + data.FrmType);
