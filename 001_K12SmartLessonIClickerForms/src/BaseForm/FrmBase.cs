@@ -39,10 +39,10 @@ namespace K12SmartLessonIClicker.Forms
             Controls.Add(dskpnl_Top);
             dskpnl_Top.SizeChanged += (s, e) => LayoutHeader();
             LayoutHeader();
-            dskbtn_Goback.Click += (s, e) => dskbtn_Goback_Click(s, e);
+            dskbtn_Goback.Click += dskbtn_Goback_Click;
             dskbtn_Menu.Click += dskbtn_Menu_Click;
             dskbtn_MinFrm.Click += (s, e) => WindowState = FormWindowState.Minimized;
-            dskbtn_Close.Click += (s, e) => dskbtn_Close_Click(s, e);
+            dskbtn_Close.Click += dskbtn_Close_Click;
         }
 
         /// <summary>
