@@ -11,7 +11,7 @@ using K12SmartLessonIClicker.Forms;
 namespace K12SmartLessonIClicker.Tests.Forms
 {
     /// <summary>
-    /// 界面测试的基类：本线程用 WinForms 的同步上下文，测试结束关闭所有窗体并退订
+    /// 界面测试的基类：本线程用 WinForms 的同步上下文（投递的后续回到本线程），测试结束关闭所有窗体并退订
     /// </summary>
     public abstract class UiTest : IDisposable
     {
@@ -23,6 +23,10 @@ namespace K12SmartLessonIClicker.Tests.Forms
         protected UiTest()
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // Mono 的同步上下文全进程共用一个转发控件，建在最先用它的线程上；换成本线程的，await 之后才回到这里泵消息的线程
+            var marshal = new Control();
+            marshal.CreateControl();
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, marshal);
             _answer.Tick += (s, e) =>
             {
                 foreach (var dialog in Application.OpenForms.OfType<FrmDialogs>().ToList())
