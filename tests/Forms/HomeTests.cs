@@ -60,7 +60,7 @@ namespace K12SmartLessonIClicker.Tests.Forms
 
             var math = new ClassHomeService(new UnitOfWork(), Log).GetClassListByFkId().Single(c => c.CourseName == "数学" && c.GradeId == 7);
             MessageHub.Instance.Publish(new ChangeClassEventData { PersonChangeType = PersonChangeTypes.Course, TeacherClassData = math });
-            Assert.Equal("张老师七年级数学", home.BaseTeacherInfo);
+            Assert.Equal("张老师  七年级数学", home.BaseTeacherInfo);
             Assert.Equal(1, ClassLoginDataCache.CourseId);
         }
 

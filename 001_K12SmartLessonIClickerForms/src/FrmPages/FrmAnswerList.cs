@@ -96,8 +96,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 // Any failure in lookup, parsing or storing is logged, reported in a warning
                 // dialog and returned as false.
                 K12Logger.Instance().WriteErrorLog(this.GetType(),ex);
-                FrmDialogs frmDialogs = new FrmDialogs("获取答案失败","未能获取到答案信息",MsgType.Warn);
-                frmDialogs.ShowDialog();
+                using (FrmDialogs frmDialogs = new FrmDialogs("获取答案失败","未能获取到答案信息",MsgType.Warn))
+                    frmDialogs.ShowDialog();
                 return false;
             }
         }
@@ -145,6 +145,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                     // answers fit the narrower columns.
                     if (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width <= 1280)
                     {
+                        font_1.Dispose(); font_2.Dispose(); font_3.Dispose();
                         font_1 = new Font("微软雅黑", 18);
                         font_2 = new Font("微软雅黑", 10);
                         font_3 = new Font("微软雅黑", 6);
@@ -246,11 +247,12 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                             right.Location = new Point(left.Width + 8, (panel.Height - right.Height) / 2);
                             //左侧为数字，右侧为答案
 
-                            bodyPanel.Controls.Add(panel);
                             // Cells fill left to right. With 1080-high bounds and 4 or 5 rows, the
                             // 12th question (column 1, row 1) lands at x = 20 + 188 = 208 and y =
                             // 50 + (50 + 30) = 130.
                             panel.Location = new Point((start_w) + columnIndex * item_w, start_h + rowIndex * (height + middle_h));
+                            // bodyPanel is also resized by the UI thread, so cells join it there.
+                            this.Invoke(new Action(() => bodyPanel.Controls.Add(panel)));
                             columnIndex++;
                             // After every tenth cell the column index resets and the next row
                             // begins.
@@ -295,6 +297,12 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 catch (Exception ex)
                 {
                     K12Logger.Instance().WriteErrorLog(this.GetType(),ex);
+                    // true has already been returned, so the failure is shown here.
+                    this.Invoke(new Action(() =>
+                    {
+                        using (FrmDialogs frmDialogs = new FrmDialogs("获取答案失败", "未能获取到答案信息", MsgType.Warn))
+                            frmDialogs.ShowDialog();
+                    }));
                 }
             }));
             // Only means the package had questions, not that the grid was drawn.

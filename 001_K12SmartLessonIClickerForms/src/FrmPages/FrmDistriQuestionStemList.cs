@@ -85,8 +85,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             this.mQuestionService = questionService;
             this.mClassRecordService = classRecordService;
 
-            // The handler is called on the publishing thread, which is why its success path uses
-            // Invoke before touching the form.
+            // The handler is called on the publishing thread, which is why it uses Invoke before
+            // touching the form.
             this.mSendStatus = hub.Subscribe<DistrubteQuestionResultEventData>(SendQuestionHandler);
         }
         void InitControl()
@@ -211,7 +211,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         }
 
         /// <summary>
-        /// On success, runs on the UI thread and registers the work under the course name, a space
+        /// Runs on the UI thread. On success, registers the work under the course name, a space
         /// and the round, for example "Math 007". It then asks for the student answer form and
         /// hides this form without closing it, so the subscription stays active. On failure, shows
         /// evt.Msg in a warning dialog.
@@ -231,8 +231,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             }
             else
             {
-                using (FrmDialogs dialog = new FrmDialogs("下发答题失败", evt.Msg, Enums.MsgType.warning))
-                    dialog.ShowDialog();
+                this.Invoke(new Action(() =>
+                {
+                    using (FrmDialogs dialog = new FrmDialogs("下发答题失败", evt.Msg, Enums.MsgType.warning))
+                        dialog.ShowDialog();
+                }));
             }
 
         }
@@ -280,15 +283,14 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 //获取我的课堂教学资源通过知识包ID
                 mExerciserResource = mQuestionService.GetLibraryPackageByID(model.Id);
 
-                // The file's existence is checked at the fetched resource's path, but the sync
-                // call is given model.LocationPath.
+                // The file is read and synced at the fetched resource's path.
                 if (mQuestions != null && mQuestions.CloudModify == 1)
                 {
                     if (File.Exists(mExerciserResource.LocationPath))
                     {
                         CloudExerciseQuestionJson questioned = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(mExerciserResource.LocationPath));
                         mQuestions = questioned.ToLibraryPackage(model);
-                        mQuestions = mQuestionService.AsyncQuestions(mQuestions, model.LocationPath);
+                        mQuestions = mQuestionService.AsyncQuestions(mQuestions, mExerciserResource.LocationPath);
                     }
                 }
                 //return 空或者 =0   

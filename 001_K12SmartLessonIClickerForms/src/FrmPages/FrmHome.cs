@@ -237,7 +237,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         private void ChangeCourseOrGrade(TeacherClassDto teacherClass)
         {
             _isSelectClass = teacherClass;
-            string BaseInfoText = UserDataCache.TeacherName + _isSelectClass.GradeName + _isSelectClass.CourseName;
+            string BaseInfoText = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
             BaseTeacherInfo = BaseInfoText;            
             // Stamping the selection time makes this class sort first in InitClassDatas, so it
             // becomes the current class on the next reload.

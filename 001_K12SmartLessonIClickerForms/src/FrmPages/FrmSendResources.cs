@@ -12,6 +12,7 @@ using DSkin.Forms;
 using K12SmartLessonIClicker.Forms.Manager;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Threading.Tasks;
 using K12SmartLessonIClicker.AppService.DTO;
 using DSkin;
 using Easy.MessageHub;
@@ -63,7 +64,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             IsShowTitleLogo = true;
         }
        
-        private void FrmDownLoadResources_Load(object sender, EventArgs e)
+        private async void FrmDownLoadResources_Load(object sender, EventArgs e)
         {
             InitCtrlResource();
           
@@ -72,10 +73,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             {
                 try
                 {
-                    // This is async void, so it returns at its first await and the upload below
-                    // starts while pages are still downloading.
-                    GetCloudResources();
+                    // This returns at its first await, so the upload below starts while pages are
+                    // still downloading; awaiting it afterwards brings its errors to this catch.
+                    var cloudResources = GetCloudResources();
                     _workService.PostHistoryUnPostExercise();
+                    await cloudResources;
                 }
                 catch (Exception)
                 {
@@ -95,7 +97,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// The paging cursor is shared by all four passes and reset to 0 before each one.
         /// </summary>
         private int lastId = 0;
-        private async void GetCloudResources()
+        private async Task GetCloudResources()
         {
             // Becomes true once any page in any pass holds exercises, and never goes back to
             // false.

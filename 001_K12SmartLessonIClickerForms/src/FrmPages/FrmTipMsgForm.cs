@@ -132,8 +132,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             {
                 // A null array counts as zero buttons.
                 var count = questions?.Count() ?? 0;
-                // Clearing first means a null array leaves an empty panel.
+                // Clearing first means a null array leaves an empty panel. The old buttons and
+                // their fonts are disposed.
+                var oldButtons = panel3.Controls.Cast<Control>().ToList();
                 panel3.Controls.Clear();
+                oldButtons.ForEach(button => { button.Font.Dispose(); button.Dispose(); });
                 InitViewStyle(0);
                 if (questions == null)
                 {
@@ -199,7 +202,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
 
         /// <summary>
         /// Up to ten buttons share panel3's width after 50 px per column, e.g. (1066 - 500) / 10 =
-        /// 56; more than ten use a fixed 90.
+        /// 56, but never less than 30, so the font stays positive on a narrow panel; more than ten
+        /// use a fixed 90.
         /// </summary>
         private void ComButtonSize(int buttonCount)
         {
@@ -208,7 +212,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             diameter = 1;
             if (buttonCount <= count)
             {
-                diameter = (panel3.Width - 50 * count) / count;
+                diameter = Math.Max((panel3.Width - 50 * count) / count, 30);
                 return;
             }
             diameter = showDia;
@@ -241,6 +245,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 // cannot be touched from the pool thread.
                 Invoke(new Action(() =>
                 {
+                    // Checked again here: go-back may have been pressed while this was queued.
+                    if (IsStop)
+                    {
+                        return;
+                    }
                     IsAutoClosed = true;
                     MessageHub.Instance.Publish(new FrmManagerEventDatas()
                     {

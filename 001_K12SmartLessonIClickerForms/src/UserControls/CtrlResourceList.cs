@@ -87,9 +87,11 @@ namespace K12SmartLessonIClicker.Forms.UserControls
         DateTime lastTime = new DateTime();
         public void IncreaseResources()
         {
-            // Clears everything, including date labels. Restarting at page 1 also resets the
-            // heading date.
+            // Clears and disposes everything, including date labels. Restarting at page 1 also
+            // resets the heading date.
+            var removed = ctrlFlowLayout_Resources.Controls.Cast<System.Windows.Forms.Control>().ToList();
             ctrlFlowLayout_Resources.Controls.Clear();
+            removed.ForEach(control => control.Dispose());
             _pageIndex = 1;
             InitResources(_pageIndex, _pageSize);
         }
@@ -212,6 +214,7 @@ namespace K12SmartLessonIClicker.Forms.UserControls
                     if (((CtrlPersentResource)control)._exerciserResourceiInfo == lessonResourcesInfo)
                     {
                         this.ctrlFlowLayout_Resources.Controls.Remove((CtrlPersentResource)control);
+                        ((CtrlPersentResource)control).Dispose();
                     }
                 }
             }
@@ -265,7 +268,7 @@ namespace K12SmartLessonIClicker.Forms.UserControls
             {
                 var library = JsonHelper.JsonToEntity<K12SmartLessonIClicker.Strings.Base.DataCloud.CloudExerciseQuestionJson>(File.ReadAllText(mExerciserResource.LocationPath));
                 mQuestions = library.ToLibraryPackage(mExerciserResource);
-                mQuestions = _workService.AsyncQuestions(mQuestions, model.LocationPath);
+                mQuestions = _workService.AsyncQuestions(mQuestions, mExerciserResource.LocationPath);
             }
         }
 
