@@ -9,8 +9,8 @@ start_cloud 5080
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 >"$RUN_DIR/mail.log" 2>&1 &
 MAIL_PID=$!
 trap 'kill $CLOUD_PID $MAIL_PID' EXIT
-dotnet build 001_K12SmartLessonIClickerForms
-exe=001_K12SmartLessonIClickerForms/bin/Debug/net48/K12SmartLessonIClicker.Forms.exe
+dotnet build K12SmartLessonIClicker.Forms
+exe=K12SmartLessonIClicker.Forms/bin/Debug/net48/K12SmartLessonIClicker.Forms.exe
 if [ -n "${DISPLAY:-}" ]; then
   mono "$exe"
 else
