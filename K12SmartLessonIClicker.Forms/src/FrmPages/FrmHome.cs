@@ -64,8 +64,6 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             this.Height = Screen.PrimaryScreen.WorkingArea.Height;
             cEventToken = hub.Subscribe<ChangeClassEventData>(PersonChangeHandler);
             sEventToken = hub.Subscribe<SoftwareExitEventData>(SoftwareExitHandler);            
-            var panelHeight = dskpnl_Control.Height;
-            var innerHeight = dskpnl_Content.Height;
             // Centers the content panel horizontally and puts it a third of the way down the
             // control panel. With designer sizes 1100x500 in a 665-high panel on a 1920-wide
             // screen: x = (1920 - 1100) / 2 = 410, y = (665 - 500) / 3 = 55.
@@ -84,10 +82,9 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             if (_updateService.CheckUpdate(Application.ProductVersion))
             {
                 var updateInfo = _updateService.GetUpdateInfo();
-                Version v1 = new Version(updateInfo.data.version);
                 // Version compares field by field as numbers, so "1.10.0" is newer than "1.9.5". A
                 // version string it cannot parse throws here, before any update window opens.
-                if (v1 > new Version(Application.ProductVersion))
+                if (new Version(updateInfo.data.version) > new Version(Application.ProductVersion))
                 {
                     MessageHub.Instance.Publish(new FrmManagerEventDatas() { FrmChangeType = FrmChangeTypes.FrmOpen, FrmType = FrmTypes.FrmUpdate });                    
                 }
@@ -211,8 +208,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 // UpdataSelectTime stamps it again so it keeps first place.
                 _teacherClassList = _teacherClassList.OrderByDescending(p => p.SelectedTime).ToList();
                 _isSelectClass = _teacherClassList.First();
-                string BaseInfoText = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
-                BaseTeacherInfo = BaseInfoText;
+                BaseTeacherInfo = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
                 IsUpdataHeaderImage = true;
                 UpdataSelectTime();
             }
@@ -220,8 +216,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             {
                 // With no classes, the header keeps whatever class was last current. On the first
                 // load that is the empty instance.
-                string BaseInfoText = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
-                BaseTeacherInfo = BaseInfoText;
+                BaseTeacherInfo = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
                 IsUpdataHeaderImage = true;
                 FrmDialogs fDia = new FrmDialogs("提示", "当前无任何授课班级", MsgType.Wait);
                 fDia.TopMost = true;
@@ -237,8 +232,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         private void ChangeCourseOrGrade(TeacherClassDto teacherClass)
         {
             _isSelectClass = teacherClass;
-            string BaseInfoText = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
-            BaseTeacherInfo = BaseInfoText;            
+            BaseTeacherInfo = UserDataCache.TeacherName + "  " + _isSelectClass.GradeName + _isSelectClass.CourseName;
             // Stamping the selection time makes this class sort first in InitClassDatas, so it
             // becomes the current class on the next reload.
             UpdataSelectTime();            
