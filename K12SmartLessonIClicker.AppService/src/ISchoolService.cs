@@ -29,11 +29,11 @@ namespace K12SmartLessonIClicker.AppService
         /// 获取本地缓存学校
         /// </summary>
         /// <returns></returns>
-        List<CloudSchoolDto> GetCurrentShools();
+        List<CloudSchoolDto> GetCurrentSchools();
 
         /// <summary>
         /// The offline counterpart of SelectSchoolByName, keyed by id and returning nothing.
         /// </summary>
-        void SelectShoolByOffline(long id);
+        void SelectSchoolByOffline(long id);
     }
 }

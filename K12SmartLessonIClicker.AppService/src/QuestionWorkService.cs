@@ -59,18 +59,18 @@ namespace K12SmartLessonIClicker.AppService
                         var question = data.Questions[i];
                         // This is a deferred query, so it is re-evaluated each time it is counted,
                         // summed or enumerated.
-                        var temp = data.Students.Where(o => o.IsCommit == 1);
-                        var count = temp.Count();
-                        var scoreMode = temp.Sum(p => p.Results[i].IsCorrect == 1 ? 1 : 0);
+                        var committed = data.Students.Where(o => o.IsCommit == 1);
+                        var count = committed.Count();
+                        var correctCount = committed.Sum(p => p.Results[i].IsCorrect == 1 ? 1 : 0);
                         var rate = 0; //百分比数值
                         // Questions with a score get their rate from CalculateScoreRate. Otherwise
                         // the rate is the percentage of submitters judged correct.
                         if (question.Score > 0) //按分数计算
                         {
-                            rate = CalculateScoreRate(question, temp.ToArray());
+                            rate = CalculateScoreRate(question, committed.ToArray());
                         }
-                        else if (count == 0 || scoreMode == 0) { rate = 0; }
-                        else { rate = Convert.ToInt32(Math.Round((float)(scoreMode * 100) / count, 0))  ; }
+                        else if (count == 0 || correctCount == 0) { rate = 0; }
+                        else { rate = Convert.ToInt32(Math.Round((float)(correctCount * 100) / count, 0))  ; }
                         var useQ = new Tb_UseQuestion()
                         {
                             QuestionId = question.QuestionId,
@@ -84,7 +84,7 @@ namespace K12SmartLessonIClicker.AppService
                         // reference it. Answer rows added in the loop are saved by the next
                         // question's commit.
                         _unitOfWork.Commit();
-                        foreach (var item in temp)
+                        foreach (var item in committed)
                         {
                             var result = item.Results[i];
                             var resultView = new Tb_QuestionResult()
@@ -117,10 +117,10 @@ namespace K12SmartLessonIClicker.AppService
         /// </summary>
         public int CalculateScoreRate(QuestionView questionView, StudentView[] stuView)
         {
-            var aa= stuView.Where(o => o.IsCommit == 1).Count();
-            if (aa == 0 || questionView.Score <= 0) { return 0; }
+            var commitCount = stuView.Where(o => o.IsCommit == 1).Count();
+            if (commitCount == 0 || questionView.Score <= 0) { return 0; }
             var earned = stuView.Where(o => o.IsCommit == 1).Sum(o => o.Results.First(r => r.QuestionId == questionView.QuestionId).Score);
-            return Convert.ToInt32(Math.Round(earned * 100 / (questionView.Score * aa), 0));
+            return Convert.ToInt32(Math.Round(earned * 100 / (questionView.Score * commitCount), 0));
         }
 
     }

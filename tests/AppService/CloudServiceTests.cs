@@ -63,7 +63,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 var lastId = 0;
                 while (lastId != -1)
                 {
-                    var page = await service.GetCloudExcriseBasicData(7, 1, 3, 2, lastId, 20);
+                    var page = await service.GetCloudExerciseBasicData(7, 1, 3, 2, lastId, 20);
                     lastIds.Add(lastId = page.LastId);
                 }
                 Assert.Equal(2, lastIds.Count);
@@ -74,7 +74,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
 
                 var changed = stored.First();
                 await Send<JObject>(HttpMethod.Put, "api/exercises/" + changed.CloudId, new { Title = "改过的练习" });
-                await service.GetCloudExcriseBasicData(7, 1, 3, 2, 0, 20);
+                await service.GetCloudExerciseBasicData(7, 1, 3, 2, 0, 20);
                 Assert.Equal(1, changed.CloudModify);
                 Assert.Contains("改过的练习", File.ReadAllText(changed.LocationPath));
                 Assert.Equal(1, stored.Count(p => p.CloudModify == 1));
@@ -87,7 +87,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
             using (var unitOfWork = new UnitOfWork())
             {
                 var service = new LessonResourcesService(unitOfWork, Log);
-                var page = await service.GetCloudExcriseBasicData(8, 1, 3, 2, 0, 20);
+                var page = await service.GetCloudExerciseBasicData(8, 1, 3, 2, 0, 20);
                 var withdrawn = page.ExerciseList.First();
                 var package = unitOfWork.Repository<Tb_LibraryPackage>().First(p => p.Id == withdrawn.Id);
                 await Send<JObject>(HttpMethod.Delete, "api/exercises/" + package.CloudId);

@@ -114,7 +114,7 @@ namespace K12SmartLessonIClicker.Tests.AppService
                 service.UpdateSelectTime(list.Single(c => c.ClassId == 81));
                 var first = service.GetClassListByFkId().OrderByDescending(c => c.SelectedTime).First();
                 Assert.Equal(81, first.ClassId);
-                Assert.Equal((81L, 2, 8, "物理", first.Id), (ClassLoginDataCache.ClassId, ClassLoginDataCache.CourseId, ClassLoginDataCache.GradeId, ClassLoginDataCache.CoureseName, ForeignKeyIdCache.CurrentClassRoomId));
+                Assert.Equal((81L, 2, 8, "物理", first.Id), (ClassLoginDataCache.ClassId, ClassLoginDataCache.CourseId, ClassLoginDataCache.GradeId, ClassLoginDataCache.CourseName, ForeignKeyIdCache.CurrentClassRoomId));
             }
         }
 

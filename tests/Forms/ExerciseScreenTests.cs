@@ -33,7 +33,7 @@ namespace K12SmartLessonIClicker.Tests.Forms
         {
             Program.CreateHome().Dispose();
             ClassLoginDataCache.GradeId = Random.Next(1000, int.MaxValue);
-            ClassLoginDataCache.CoureseName = "数学";
+            ClassLoginDataCache.CourseName = "数学";
             long exerciseId;
             using (var unitOfWork = new UnitOfWork())
             {

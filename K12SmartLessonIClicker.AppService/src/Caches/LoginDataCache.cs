@@ -20,6 +20,6 @@ namespace K12SmartLessonIClicker.Strings
         public static long ClassId { get; set; }
         public static int CourseId { get; set; }
         public static int GradeId { get; set; }
-        public static string CoureseName { get; set; }
+        public static string CourseName { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace K12SmartLessonIClicker.Common
         /// <summary>
         /// 今天、昨天，或日期本身
         /// </summary>
-        public static string DateCumpute(DateTime date, DateTime now)
+        public static string DateCompute(DateTime date, DateTime now)
         {
             var days = (now.Date - date.Date).Days;
             if (days == 0) return "今天";

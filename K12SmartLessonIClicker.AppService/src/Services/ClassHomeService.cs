@@ -92,7 +92,7 @@ namespace K12SmartLessonIClicker.AppService
             ClassLoginDataCache.ClassId = entity.ClassId;
             ClassLoginDataCache.CourseId = entity.CourseId;
             ClassLoginDataCache.GradeId = entity.GradeId;
-            ClassLoginDataCache.CoureseName = entity.CourseName;
+            ClassLoginDataCache.CourseName = entity.CourseName;
             ForeignKeyIdCache.CurrentClassRoomId = entity.Id;
         }
     }

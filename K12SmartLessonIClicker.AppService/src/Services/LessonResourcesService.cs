@@ -22,7 +22,7 @@ namespace K12SmartLessonIClicker.AppService
         /// <summary>
         /// 云端题库的一页：新练习连同习题文件存到本地，有改动的练习更新文件并标记 CloudModify
         /// </summary>
-        Task<CloudExercisesDto> GetCloudExcriseBasicData(int gradeId, int semesterId, int sourceId, int libraryId, int lastId, int pageSize);
+        Task<CloudExercisesDto> GetCloudExerciseBasicData(int gradeId, int semesterId, int sourceId, int libraryId, int lastId, int pageSize);
 
         /// <summary>
         /// 删除云端已撤下练习的本地副本
@@ -63,7 +63,7 @@ namespace K12SmartLessonIClicker.AppService
             _packageRepository = unitOfWork.Repository<Tb_LibraryPackage>();
         }
 
-        public async Task<CloudExercisesDto> GetCloudExcriseBasicData(int gradeId, int semesterId, int sourceId, int libraryId, int lastId, int pageSize)
+        public async Task<CloudExercisesDto> GetCloudExerciseBasicData(int gradeId, int semesterId, int sourceId, int libraryId, int lastId, int pageSize)
         {
             var result = new CloudExercisesDto();
             try

@@ -57,8 +57,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         {
             try
             {
-                LibraryPackageDto package = null;
-                package = questionService.GetQuestions(exerciserResourceDto.Id);
+                LibraryPackageDto package = questionService.GetQuestions(exerciserResourceDto.Id);
                 // Fallback import, used only when the service returned no package and the
                 // resource's file is on disk. If the file is missing, package stays null and the
                 // other overload returns false.
@@ -122,15 +121,15 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                     //计算需要的长宽高
                     var questions = package.QuestionGroupList.SelectMany(p => p.QuestionList);
                     //最大答案长度
-                    int maxLoop = questions.Max(p => p.Answer.Count());
+                    int maxAnswerLength = questions.Max(p => p.Answer.Count());
 
-                    var dots = 10;
+                    var columnCount = 10;
                     // Number of grid rows, rounded up. For example, 23 questions give 23 / 10 = 2
                     // with remainder 3, so 3 rows.
-                    var item_h = questions.Count() / dots + ((questions.Count() % dots == 0) ? 0 : 1);
+                    var rowCount = questions.Count() / columnCount + ((questions.Count() % columnCount == 0) ? 0 : 1);
                     // Column width after a 40 px margin. A 1920 px working area gives (1920 - 40)
                     // / 10 = 188 px.
-                    var item_w = (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width - 40 /*边距*/) / dots;
+                    var columnWidth = (System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Width - 40 /*边距*/) / columnCount;
                     var height = 30;
                     // Row height is 50 px on screens at least 1080 px tall and 30 px otherwise.
                     if (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height >= 1080)
@@ -159,11 +158,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
 
                     // Fewer rows start lower down: 80 px for up to 3 rows, 50 px for up to 5 rows,
                     // and otherwise 25 px.
-                    if (item_h <= 3)
+                    if (rowCount <= 3)
                     {
                         start_h = 80;
                     }
-                    else if (item_h <= 5)
+                    else if (rowCount <= 5)
                     {
                         start_h = 50;
                     }
@@ -189,7 +188,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                             // the next cell, and 10 px taller than the row height.
                             var panel = new DSkinPanel()
                             {
-                                Width = item_w - 8/*和右侧大概减少8个px*/,
+                                Width = columnWidth - 8/*和右侧大概减少8个px*/,
                                 Height = height + 10
                             };
 
@@ -250,13 +249,13 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                             // Cells fill left to right. With 1080-high bounds and 4 or 5 rows, the
                             // 12th question (column 1, row 1) lands at x = 20 + 188 = 208 and y =
                             // 50 + (50 + 30) = 130.
-                            panel.Location = new Point((start_w) + columnIndex * item_w, start_h + rowIndex * (height + middle_h));
+                            panel.Location = new Point((start_w) + columnIndex * columnWidth, start_h + rowIndex * (height + middle_h));
                             // bodyPanel is also resized by the UI thread, so cells join it there.
                             this.Invoke(new Action(() => bodyPanel.Controls.Add(panel)));
                             columnIndex++;
                             // After every tenth cell the column index resets and the next row
                             // begins.
-                            if (columnIndex > 0 && columnIndex % dots == 0)
+                            if (columnIndex > 0 && columnIndex % columnCount == 0)
                             { rowIndex++; columnIndex = 0; }
                         }
                     }

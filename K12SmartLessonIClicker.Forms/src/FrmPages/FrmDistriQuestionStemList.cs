@@ -224,7 +224,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 this.Invoke(new Action(() =>
                 {
                     //此处及时加载上一页传入的课程资源已经转化为知识包的Model
-                    QuestionManager.LoadQuestionWork(mExerciserResource, mQuestions, ClassLoginDataCache.CoureseName + " " + workName);
+                    QuestionManager.LoadQuestionWork(mExerciserResource, mQuestions, ClassLoginDataCache.CourseName + " " + workName);
                     MessageHub.Instance.Publish(new FrmManagerEventDatas() { FrmChangeType = FrmChangeTypes.FrmOpen, FrmType = FrmTypes.FrmStudentListAnswer });
                     this.Visible = false;
                 }));
@@ -258,8 +258,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                     // and the method returns false further down.
                     if (File.Exists(model.LocationPath))
                     {
-                        CloudExerciseQuestionJson questioned = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(model.LocationPath));
-                        mQuestions = questioned.ToLibraryPackage(model);
+                        CloudExerciseQuestionJson questionJson = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(model.LocationPath));
+                        mQuestions = questionJson.ToLibraryPackage(model);
                         // Blank or whitespace-only group titles and question contents, such as "
                         // ", are stored as empty strings.
                         mQuestions.QuestionGroupList.ForEach(p =>
@@ -288,8 +288,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 {
                     if (File.Exists(mExerciserResource.LocationPath))
                     {
-                        CloudExerciseQuestionJson questioned = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(mExerciserResource.LocationPath));
-                        mQuestions = questioned.ToLibraryPackage(model);
+                        CloudExerciseQuestionJson questionJson = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(mExerciserResource.LocationPath));
+                        mQuestions = questionJson.ToLibraryPackage(model);
                         mQuestions = mQuestionService.AsyncQuestions(mQuestions, mExerciserResource.LocationPath);
                     }
                 }
@@ -339,8 +339,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// </summary>
         private void AsyncQuestionToDB(ExerciserResourceDto model)
         {
-            CloudExerciseQuestionJson questioned = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(model.LocationPath));
-            mQuestions = questioned.ToLibraryPackage(model);
+            CloudExerciseQuestionJson questionJson = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(model.LocationPath));
+            mQuestions = questionJson.ToLibraryPackage(model);
 
             mQuestions.QuestionGroupList.ForEach(p =>
             {
@@ -400,8 +400,8 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// </summary>
         private void AddQuestionToDB(ExerciserResourceDto model)
         {
-            CloudExerciseQuestionJson questioned = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(model.LocationPath));
-            mQuestions = questioned.ToLibraryPackage(model);
+            CloudExerciseQuestionJson questionJson = JsonHelper.JsonToEntity<CloudExerciseQuestionJson>(File.ReadAllText(model.LocationPath));
+            mQuestions = questionJson.ToLibraryPackage(model);
             mQuestions.QuestionGroupList.ForEach(p =>
             {
                 if (string.IsNullOrWhiteSpace(p.Title))

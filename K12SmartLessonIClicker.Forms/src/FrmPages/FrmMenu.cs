@@ -37,12 +37,12 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                 // The panel and its label share one handler, so a click on either the row or its
                 // text opens the update check.
                 Panel1.Click += dskbtn_Updata_Click;
-                var dsktextbox_exit = new DSkin.Controls.DSkinLabel();
-                dsktextbox_exit.Click += dskbtn_Updata_Click;
+                var dsklbl_Update = new DSkin.Controls.DSkinLabel();
+                dsklbl_Update.Click += dskbtn_Updata_Click;
                 {
-                    dsktextbox_exit.Text = "版本更新";
-                    dsktextbox_exit.Font = new Font("微软雅黑", 12F);
-                    dsktextbox_exit.Location = new Point(30, 10);
+                    dsklbl_Update.Text = "版本更新";
+                    dsklbl_Update.Font = new Font("微软雅黑", 12F);
+                    dsklbl_Update.Location = new Point(30, 10);
                     var btn_Version = new DSkin.Controls.DSkinButton();
                     {  
                         btn_Version.IsPureColor = true;
@@ -53,7 +53,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                         btn_Version.Location = new Point(14, 15);
                         btn_Version.ShowButtonBorder = false;
                         Panel1.Controls.Add(btn_Version);
-                        Panel1.Controls.Add(dsktextbox_exit);
+                        Panel1.Controls.Add(dsklbl_Update);
                     }
                 }
                 DSkin.Controls.DSkinPanel Panel2 = new DSkin.Controls.DSkinPanel();
@@ -61,24 +61,24 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                     Panel2.Click += Panel2_Click;
                     Panel2.Size = new Size(150, 40);
                     Panel2.Location = new Point(0, 40);
-                    var dsktextbox_about = new DSkin.Controls.DSkinLabel();
-                    dsktextbox_about.Click += Panel2_Click;
+                    var dsklbl_LogReport = new DSkin.Controls.DSkinLabel();
+                    dsklbl_LogReport.Click += Panel2_Click;
                     {
-                        dsktextbox_about.Text = "日志上报";
-                        dsktextbox_about.Font = new Font("微软雅黑", 12F);
-                        dsktextbox_about.Location = new Point(30, 10);
-                        var btn_About = new DSkin.Controls.DSkinButton();
+                        dsklbl_LogReport.Text = "日志上报";
+                        dsklbl_LogReport.Font = new Font("微软雅黑", 12F);
+                        dsklbl_LogReport.Location = new Point(30, 10);
+                        var btn_LogReport = new DSkin.Controls.DSkinButton();
                         {
                         
-                            btn_About.IsPureColor = true;
-                            btn_About.BackColor = btn_About.BaseColor = Color.Transparent;
-                            btn_About.Size = new Size(12, 12);
-                            btn_About.BackgroundImageLayout = ImageLayout.Center;
-                            btn_About.BackgroundImage = Resources.about;
-                            btn_About.Location = new Point(14, 15);
-                            btn_About.ShowButtonBorder = false;
-                            Panel2.Controls.Add(btn_About);
-                            Panel2.Controls.Add(dsktextbox_about);
+                            btn_LogReport.IsPureColor = true;
+                            btn_LogReport.BackColor = btn_LogReport.BaseColor = Color.Transparent;
+                            btn_LogReport.Size = new Size(12, 12);
+                            btn_LogReport.BackgroundImageLayout = ImageLayout.Center;
+                            btn_LogReport.BackgroundImage = Resources.about;
+                            btn_LogReport.Location = new Point(14, 15);
+                            btn_LogReport.ShowButtonBorder = false;
+                            Panel2.Controls.Add(btn_LogReport);
+                            Panel2.Controls.Add(dsklbl_LogReport);
                         }
                     }
                     DSkin.Controls.DSkinPanel Panel3 = new DSkin.Controls.DSkinPanel();
@@ -86,12 +86,12 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                         Panel3.Size = new Size(150, 40);
                         Panel3.Location = new Point(0, 80);
                         Panel3.Click += dskbtn_Exit_Click;
-                        var dsktextbox_exit_account = new DSkin.Controls.DSkinLabel();
+                        var dsklbl_ExitAccount = new DSkin.Controls.DSkinLabel();
                         {
-                            dsktextbox_exit_account.Text = "退出账号";
-                            dsktextbox_exit_account.Click += dskbtn_Exit_Click;
-                            dsktextbox_exit_account.Font = new Font("微软雅黑", 12F);
-                            dsktextbox_exit_account.Location = new Point(30, 10);
+                            dsklbl_ExitAccount.Text = "退出账号";
+                            dsklbl_ExitAccount.Click += dskbtn_Exit_Click;
+                            dsklbl_ExitAccount.Font = new Font("微软雅黑", 12F);
+                            dsklbl_ExitAccount.Location = new Point(30, 10);
                             var btn_Exit = new DSkin.Controls.DSkinButton();
                             {
 
@@ -103,7 +103,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                                 btn_Exit.Location = new Point(14, 15);
                                 btn_Exit.ShowButtonBorder = false;
                                 Panel3.Controls.Add(btn_Exit);
-                                Panel3.Controls.Add(dsktextbox_exit_account);
+                                Panel3.Controls.Add(dsklbl_ExitAccount);
                             }
                         }
                         this.Controls.Add(Panel1);

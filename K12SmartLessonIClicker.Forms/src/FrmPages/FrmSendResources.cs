@@ -108,7 +108,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             // LastId -1. For example, replies with LastId 57 and then -1 make two requests.
             while (lastId != -1)
             {
-                result = await _lessonResourcesService.GetCloudExcriseBasicData(gradeId,semesterId,sourceId,libraryId,lastId, 20);
+                result = await _lessonResourcesService.GetCloudExerciseBasicData(gradeId,semesterId,sourceId,libraryId,lastId, 20);
                 lastId = result.LastId;
                 if (!need)
                 {
@@ -122,7 +122,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             while (lastId != -1)
             {
                 // Second pass: the same semester with library 4 instead of libraryId.
-                result = await _lessonResourcesService.GetCloudExcriseBasicData(gradeId, semesterId, sourceId, 4, lastId, 20);
+                result = await _lessonResourcesService.GetCloudExerciseBasicData(gradeId, semesterId, sourceId, 4, lastId, 20);
                 lastId = result.LastId;
                 if (!need)
                 {
@@ -135,7 +135,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             lastId=0;
             while (lastId != -1)
             {
-                result = await _lessonResourcesService.GetCloudExcriseBasicData(gradeId, semesterId, sourceId, libraryId, lastId, 20);
+                result = await _lessonResourcesService.GetCloudExerciseBasicData(gradeId, semesterId, sourceId, libraryId, lastId, 20);
                 lastId = result.LastId;
                 if (!need)
                 {
@@ -147,7 +147,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             lastId=0;
             while (lastId != -1)
             {
-                result = await _lessonResourcesService.GetCloudExcriseBasicData(gradeId, semesterId, sourceId, 4, lastId, 20);
+                result = await _lessonResourcesService.GetCloudExerciseBasicData(gradeId, semesterId, sourceId, 4, lastId, 20);
                 lastId = result.LastId;
                 if (!need)
                 {

@@ -26,11 +26,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
 
         /// <summary>
         /// Placeholders are {0} for the font size in points and {1} for the text to select;
-        /// content2 takes only {0}.
+        /// receiveFailedContent takes only {0}.
         /// </summary>
-        private string content1 = "<div style=\"font-size:{0}pt;text-align:center;margin-top:15px \">请进入<span color=\"red\">答题模式</span>，选择<span color=\"red\">“{1}”</span></div>";
-        private string content3 = "<div style=\"font-size:{0}pt;text-align:center;margin-top:15px \">请进入<span color=\"red\">批改模式</span>，选择<span color=\"red\">“{1}”</span></div>";
-        private string content2 = "<div style=\"font-size:{0}pt;text-align:center;margin-top:15px \">接收不成功，回菜单界面按“？”键，收到提示按“ok”键提交</div>";
+        private string answerModeContent = "<div style=\"font-size:{0}pt;text-align:center;margin-top:15px \">请进入<span color=\"red\">答题模式</span>，选择<span color=\"red\">“{1}”</span></div>";
+        private string markModeContent = "<div style=\"font-size:{0}pt;text-align:center;margin-top:15px \">请进入<span color=\"red\">批改模式</span>，选择<span color=\"red\">“{1}”</span></div>";
+        private string receiveFailedContent = "<div style=\"font-size:{0}pt;text-align:center;margin-top:15px \">接收不成功，回菜单界面按“？”键，收到提示按“ok”键提交</div>";
 
 
         private DSkinHtmlLabel LabTipContent;
@@ -107,22 +107,22 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// Flag 0 and 1 rebuild the buttons, which also refreshes contentSize; any other flag shows
         /// the failure text and leaves panel3 as it is.
         /// </summary>
-        public void SetTipMsg(int flag, Question[] qusetions,string content="")
+        public void SetTipMsg(int flag, Question[] questions,string content="")
         {
             if (flag == 0)
             {
-                InitializeQuestionButton(qusetions);
-                LabTipContent.Text = string.Format(content1, contentSize*1.2,content);
+                InitializeQuestionButton(questions);
+                LabTipContent.Text = string.Format(answerModeContent, contentSize*1.2,content);
             }
             else if (flag == 1)
             {
-                InitializeQuestionButton(qusetions);
-                LabTipContent.Text = string.Format(content3, contentSize * 1.2, content);
+                InitializeQuestionButton(questions);
+                LabTipContent.Text = string.Format(markModeContent, contentSize * 1.2, content);
             }
             else
             {
                 InitViewStyle(1);
-                LabTipContent.Text = string.Format(content2, contentSize * 1.2);
+                LabTipContent.Text = string.Format(receiveFailedContent, contentSize * 1.2);
             }
         }
         
@@ -184,11 +184,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
                     qBtn.TextAlign = ContentAlignment.MiddleCenter;
                     qBtn.Radius = diameter;
                     // Ten buttons per row, so i = 12 lands in row 1, column 2.
-                    var TRow = i / 10;
-                    var LRow = i % 10;
+                    var row = i / 10;
+                    var column = i % 10;
 
                     // x steps by diameter plus gap; y starts at 20 and steps by diameter plus 10.
-                    qBtn.Location = new Point(startleft + LRow * qBtn.Width + LRow * left, top + TRow * qBtn.Height + TRow * 10);
+                    qBtn.Location = new Point(startleft + column * qBtn.Width + column * left, top + row * qBtn.Height + row * 10);
 
                     panel3.Controls.Add(qBtn);
                 }
@@ -223,11 +223,11 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
             // A temporary panel handle supplies a Graphics to read the horizontal DPI; 25.4 mm
             // make one inch.
             var panel = new Panel();
-            var fg = Graphics.FromHwnd(panel.Handle);
+            var graphics = Graphics.FromHwnd(panel.Handle);
 
-            float dpix = fg.DpiX; //corresponding pixel per inch in horizontal direction
+            float dpix = graphics.DpiX; //corresponding pixel per inch in horizontal direction
             panel.Dispose();
-            fg.Dispose();
+            graphics.Dispose();
             return Convert.
                 ToSingle(value * 25.4 / dpix);
         }

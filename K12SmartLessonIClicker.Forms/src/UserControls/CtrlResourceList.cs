@@ -136,7 +136,7 @@ namespace K12SmartLessonIClicker.Forms.UserControls
                 {
                     lastTime = model.CreatedTime;
                     DSkinLabel dSkinLabelTime = new DSkinLabel();
-                    dSkinLabelTime.Text = DateTimeHelper.DateCumpute(lastTime, DateTime.Now) + "  " + DateTimeHelper.GetWeekNameOfDay(lastTime);
+                    dSkinLabelTime.Text = DateTimeHelper.DateCompute(lastTime, DateTime.Now) + "  " + DateTimeHelper.GetWeekNameOfDay(lastTime);
                     dSkinLabelTime.ForeColor = System.Drawing.ColorTranslator.FromHtml("#333333");
                     dSkinLabelTime.Font = new Font("微软雅黑", 12F);
                     dSkinLabelTime.Width = 200;
@@ -146,32 +146,32 @@ namespace K12SmartLessonIClicker.Forms.UserControls
                     this.ctrlFlowLayout_Resources.Controls.Add(dSkinLabelTime);
                 }
 
-                CtrlPersentResource ctrlStudentExamInfo = new CtrlPersentResource(model, this._ctrlTitle);
-                ctrlStudentExamInfo.OnCtrlDeleteClick += new CtrlPersentResource.CtrlClickDelegate(CtrlPersentResource_OnCtrlDeleteClick);
-                ctrlStudentExamInfo.OnCtrlDoubleClick += new CtrlPersentResource.CtrlClickDelegate(CtrlPersentResource_OnCtrlDoubleClick);
-                ctrlStudentExamInfo.Margin = new System.Windows.Forms.Padding(28, 0, 10, 8);
+                CtrlPersentResource ctrlPersentResource = new CtrlPersentResource(model, this._ctrlTitle);
+                ctrlPersentResource.OnCtrlDeleteClick += new CtrlPersentResource.CtrlClickDelegate(CtrlPersentResource_OnCtrlDeleteClick);
+                ctrlPersentResource.OnCtrlDoubleClick += new CtrlPersentResource.CtrlClickDelegate(CtrlPersentResource_OnCtrlDoubleClick);
+                ctrlPersentResource.Margin = new System.Windows.Forms.Padding(28, 0, 10, 8);
                 // Each assignment replaces the previous one, so the anchor ends up as Top alone.
-                ctrlStudentExamInfo.Anchor = System.Windows.Forms.AnchorStyles.Left;
-                ctrlStudentExamInfo.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
-                ctrlStudentExamInfo.Anchor = System.Windows.Forms.AnchorStyles.Right;
-                ctrlStudentExamInfo.Anchor = System.Windows.Forms.AnchorStyles.Top;
-                this.ctrlFlowLayout_Resources.Controls.Add(ctrlStudentExamInfo);
+                ctrlPersentResource.Anchor = System.Windows.Forms.AnchorStyles.Left;
+                ctrlPersentResource.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
+                ctrlPersentResource.Anchor = System.Windows.Forms.AnchorStyles.Right;
+                ctrlPersentResource.Anchor = System.Windows.Forms.AnchorStyles.Top;
+                this.ctrlFlowLayout_Resources.Controls.Add(ctrlPersentResource);
             }
             ctrlFlowLayout_Resources.Invalidate();
         }
         //编辑习题
-        private void CtrlPersentResource_OnCtrlDoubleClick(ExerciserResourceDto exerciserResourceiInfo)
+        private void CtrlPersentResource_OnCtrlDoubleClick(ExerciserResourceDto exerciserResourceInfo)
         {
             if (_ctrlTitle == "新建练习")
             {
                 // Power 1 is the only value that allows editing. Any other value shows a warning
                 // instead.
-                if (exerciserResourceiInfo.Power == 1)
+                if (exerciserResourceInfo.Power == 1)
                 {
                     // Must run before the exercise is fetched, so that questions imported from the
                     // local file are already stored.
-                    SetQuestionStem(exerciserResourceiInfo);
-                    var content = _workService.GetExerciseInCludeQuestion(exerciserResourceiInfo.Id, null);
+                    SetQuestionStem(exerciserResourceInfo);
+                    var content = _workService.GetExerciseInCludeQuestion(exerciserResourceInfo.Id, null);
                     MessageHub.Instance.Publish<FrmManagerEventDatas>(new FrmManagerEventDatas
                     {
                         FrmChangeType = FrmChangeTypes.FrmOpen,
@@ -191,18 +191,18 @@ namespace K12SmartLessonIClicker.Forms.UserControls
                 {
                     FrmChangeType = FrmChangeTypes.FrmOpen,
                     FrmType = FrmTypes.FrmDistriQuestionStemList,
-                    Data = exerciserResourceiInfo
+                    Data = exerciserResourceInfo
                 });
             }
         }
 
         //删除习题
-        private void CtrlPersentResource_OnCtrlDeleteClick(ExerciserResourceDto exerciserResourceiInfo)
+        private void CtrlPersentResource_OnCtrlDeleteClick(ExerciserResourceDto exerciserResourceInfo)
         {
             // The set is deleted through the service before its tile is removed. Its date label
             // stays in the list.
-            _lessonResourcesService.DeleteExercisesData(exerciserResourceiInfo);
-            RemoveCtrlPersentResource(exerciserResourceiInfo);
+            _lessonResourcesService.DeleteExercisesData(exerciserResourceInfo);
+            RemoveCtrlPersentResource(exerciserResourceInfo);
         }
         private void RemoveCtrlPersentResource(ExerciserResourceDto lessonResourcesInfo)
         {
@@ -211,7 +211,7 @@ namespace K12SmartLessonIClicker.Forms.UserControls
                 if (control is CtrlPersentResource)
                 {
                     // Matches by reference, so only the exact object given to the tile is removed.
-                    if (((CtrlPersentResource)control)._exerciserResourceiInfo == lessonResourcesInfo)
+                    if (((CtrlPersentResource)control)._exerciserResourceInfo == lessonResourcesInfo)
                     {
                         this.ctrlFlowLayout_Resources.Controls.Remove((CtrlPersentResource)control);
                         ((CtrlPersentResource)control).Dispose();

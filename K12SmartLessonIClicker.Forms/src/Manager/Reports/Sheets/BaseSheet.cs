@@ -253,11 +253,11 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 mHeaderCellStyle.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 mHeaderCellStyle.BorderLeft = mHeaderCellStyle.BorderRight = mHeaderCellStyle.BorderTop = mHeaderCellStyle.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
                 mHeaderCellStyle.TopBorderColor = mHeaderCellStyle.RightBorderColor = mHeaderCellStyle.LeftBorderColor = mHeaderCellStyle.BottomBorderColor = 23;
-                IFont font1 = mSheet.Workbook.CreateFont();
+                IFont headerFont = mSheet.Workbook.CreateFont();
                 // 700 is the bold weight. FontHeight is in 1/20 point, so 256 gives 12.8 pt.
-                font1.Boldweight = 700;
-                font1.FontHeight = 256;
-                mHeaderCellStyle.SetFont(font1);
+                headerFont.Boldweight = 700;
+                headerFont.FontHeight = 256;
+                mHeaderCellStyle.SetFont(headerFont);
             }
             return mHeaderCellStyle;
         }

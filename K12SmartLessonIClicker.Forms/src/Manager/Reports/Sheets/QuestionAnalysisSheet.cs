@@ -63,7 +63,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 SetColumn(headerRow, 3 + i, item);
             }
 
-            var lastColumpIndex = items.Count + 2;
+            var lastColumnIndex = items.Count + 2;
 
             foreach( var model in models)
             {
@@ -87,12 +87,12 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 }
                 // The last item always goes to the unanswered column whatever its Option, so Items
                 // must not be empty.
-                SetColumn(row, lastColumpIndex, model.Items[model.Items.Count - 1].StudentCount.ToString());
+                SetColumn(row, lastColumnIndex, model.Items[model.Items.Count - 1].StudentCount.ToString());
             }
 
             // Borders the header and data rows, 1 through models.Count + 1 below mStartRow. The
             // title row already has its own style.
-            SetDataAreaBorderStyle(lastColumpIndex + 1, models.Count + 2);
+            SetDataAreaBorderStyle(lastColumnIndex + 1, models.Count + 2);
             // Rows written: the title, the header and one per model.
             return rowIndex;
         }

@@ -27,38 +27,38 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
             {
                 Set2Column(rowIndex++, new List<string> { "题号", "得分率", "题号", "得分率" });
             }
-            var arr = models.OrderBy(p => p.Number).ToList();
+            var sorted = models.OrderBy(p => p.Number).ToList();
 
             // The first ceil(count/2) questions fill the left half top to bottom and the rest fill
-            // the right. For 5 questions, rows pair arr[0]/arr[3] and arr[1]/arr[4], then arr[2]
+            // the right. For 5 questions, rows pair sorted[0]/sorted[3] and sorted[1]/sorted[4], then sorted[2]
             // sits alone on the left.
-            var count = arr.Count();
+            var count = sorted.Count();
             var leftCount = count / 2;
             var lastRowCount = count % 2;
             var rightIndex = leftCount + (lastRowCount > 0 ? 1 : 0);
             for (int i = 0; i < leftCount; i++)
             {
-                var models2 = new string[4];
-                var left = arr[i];
-                models2[0] = left.Number.ToString();
-                models2[1] = GetRate(left, scoreMode);
+                var rowValues = new string[4];
+                var left = sorted[i];
+                rowValues[0] = left.Number.ToString();
+                rowValues[1] = GetRate(left, scoreMode);
 
-                var right = arr[i + rightIndex];
-                models2[2] = right.Number.ToString();
-                models2[3] = GetRate(right, scoreMode);
+                var right = sorted[i + rightIndex];
+                rowValues[2] = right.Number.ToString();
+                rowValues[3] = GetRate(right, scoreMode);
 
-                Set2Column(rowIndex++, models2.ToList());
+                Set2Column(rowIndex++, rowValues.ToList());
             }
 
             if (lastRowCount > 0)
             {
                 // The right half is left blank but is still merged and bordered.
-                var models2 = new string[] { "", "", "", "" };
-                var left= arr[rightIndex - 1];
-                models2[0] = left.Number.ToString();
-                models2[1] = GetRate(left, scoreMode);
+                var rowValues = new string[] { "", "", "", "" };
+                var left= sorted[rightIndex - 1];
+                rowValues[0] = left.Number.ToString();
+                rowValues[1] = GetRate(left, scoreMode);
 
-                Set2Column(rowIndex++, models2.ToList());
+                Set2Column(rowIndex++, rowValues.ToList());
             }
             // Returns the rows written relative to startRow: 2 + ceil(count/2).
             return rowIndex;

@@ -18,7 +18,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
 
         }
 
-        public void Create(string title, List<StudentAnalysisExcelModel> models,int socreMode)
+        public void Create(string title, List<StudentAnalysisExcelModel> models,int scoreMode)
         {
             var rowIndex = 0;
             SetTitleColumn(rowIndex++, title + "-学生统计", 7);
@@ -35,7 +35,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 SetColumn(headerRow, i * 4, "学号");
                 SetColumn(headerRow, 1 + i * 4, "姓名");
                 // Any non-zero mode is treated as score mode.
-                if (socreMode == 0)
+                if (scoreMode == 0)
                 {
                     SetColumn(headerRow, 2 + i * 4, "正确题数");
                     SetColumn(headerRow, 3 + i * 4, "正确率");
@@ -56,7 +56,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 SetColumn(row, 0, left.Number.ToString());
                 // Name and Number must not be null, or ToString throws.
                 SetColumn(row, 1, left.Name.ToString());
-                if (socreMode == 0)
+                if (scoreMode == 0)
                 {
                     SetColumn(row, 2, left.CorrectCount.ToString());
                     SetColumn(row, 3, string.Format("{0}%", GetRate(left.CorrectRate)));
@@ -70,7 +70,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 var right = models[rightIndex + i];
                 SetColumn(row, 4, right.Number.ToString());
                 SetColumn(row, 5, right.Name.ToString());
-                if (socreMode == 0)
+                if (scoreMode == 0)
                 {
                     SetColumn(row, 6, right.CorrectCount.ToString());
                     SetColumn(row, 7, string.Format("{0}%", GetRate(right.CorrectRate)));
@@ -89,7 +89,7 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
                 var row = GetRow(mStartRow + rowIndex++);
                 SetColumn(row, 0, left.Number.ToString());
                 SetColumn(row, 1, left.Name.ToString());
-                if (socreMode == 0)
+                if (scoreMode == 0)
                 {
                     SetColumn(row, 2, left.CorrectCount.ToString());
                     SetColumn(row, 3, string.Format("{0}%", GetRate( left.CorrectRate)));

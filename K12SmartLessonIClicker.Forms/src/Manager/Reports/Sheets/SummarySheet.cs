@@ -55,9 +55,9 @@ namespace K12SmartLessonIClicker.Forms.Manager.Reports.Sheets
         }
 
 
-        private double GetScore(double totalSocre, double rate)
+        private double GetScore(double totalScore, double rate)
         {
-            return Math.Round(totalSocre * rate, 2);
+            return Math.Round(totalScore * rate, 2);
         }
     }
 }
