@@ -62,7 +62,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         /// <summary>
         /// Token from the constructor's subscription, used by OnClosing to unsubscribe.
         /// </summary>
-        Guid mSendStatus;
+        Guid mSendResultToken;
         IQuestionService mQuestionService;
         IClassRecordService mClassRecordService;
         /// <summary>
@@ -87,7 +87,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
 
             // The handler is called on the publishing thread, which is why it uses Invoke before
             // touching the form.
-            this.mSendStatus = hub.Subscribe<DistrubteQuestionResultEventData>(SendQuestionHandler);
+            this.mSendResultToken = hub.Subscribe<DistrubteQuestionResultEventData>(SendQuestionHandler);
         }
         void InitControl()
         {
@@ -430,7 +430,7 @@ namespace K12SmartLessonIClicker.Forms.FrmPages
         {
             base.OnClosing(e);
 
-            hub.Unsubscribe(mSendStatus);
+            hub.Unsubscribe(mSendResultToken);
             MessageHub.Instance.Publish(new FrmManagerEventDatas() { FrmChangeType = FrmChangeTypes.FrmClose, FrmType = FrmTypes.FrmDistriQuestionStemList });
 
         }
